@@ -1,0 +1,106 @@
+using System;
+using Engine.Dtd.Schema;
+
+namespace Engine.Dtd
+{
+    class EntityResolver
+    {   
+        public Boolean ResolveCharacterReference(EntityReader reader, out Char ch)
+        {
+            Int32 n = 0;
+
+            ch = reader.ReadChar();
+            if(ch == 'x')
+            {
+                ch = reader.ReadChar();
+                while(ch != DtdReader.EndOfFile && ch != ';')
+                {
+                    Int32 h = 0;
+
+                    if(ch >= '0' && ch <= '9')
+                        h = ch - '0';
+                    else if(ch >= 'a' && ch <= 'f')
+                        h = ch - 'a' + 10;
+                    else if(ch >= 'A' && ch <= 'F')
+                        h = ch - 'A' + 10;
+                    else
+                    {
+                        break;
+                    }
+
+                    n = n * 16 + h;
+                    if(n < 0 || n > 65535)
+                        return false;
+
+                    ch = reader.ReadChar();
+                }
+            }
+            else
+            {
+                while(ch != DtdReader.EndOfFile && ch != ';')
+                {
+                    if(ch >= '0' && ch <= '9')
+                    {
+                        n = n * 10 + (ch - '0');
+                        if(n < 0 || n > 65535)
+                            return false;
+                    }
+                    else
+                    {
+                        break;
+                    }
+
+                    ch = reader.ReadChar();
+                }
+            }
+            if(ch == 0)
+                throw new DtdException(String.Format("Premature {0} parsing entity reference.", ch), reader.Context());
+
+            if(ch == ';')
+                reader.ReadChar();
+
+            if(n >= 0x80 & n <= 0x9f)
+                ch = Convert.ToChar(ControlCarachtersMap[n - 0x80]);
+            else
+               ch = Convert.ToChar(n);
+
+            return true;
+        }
+
+        private static Int32[] ControlCarachtersMap =
+        {
+            0x20AC,
+            0x81,
+            0x201A,
+            0x0192,
+            0x201E,
+            0x2026,
+            0x2020,
+            0x2021,
+            0x02c6,
+            0x2030,
+            0x0160,
+            0x2039,
+            0x0152,
+            0x8d,
+            0x017d,
+            0x8f,
+            0x90,
+            0x2018,
+            0x2019,
+            0x201C,
+            0x201D,
+            0x2022,
+            0x2013,
+            0x2014,
+            0x02dc,
+            0x2122,
+            0x0161,
+            0x203A,
+            0x0153,
+            0x9d,
+            0x017e,
+            0x0178
+        };
+    }
+}

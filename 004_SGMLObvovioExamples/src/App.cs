@@ -1,0 +1,9 @@
+namespace SGML.Obvovio.Examples
+{
+    /// <summary>
+    /// Interaction logic for App.xaml
+    /// </summary>
+    public partial class App
+    {
+    }
+}
