@@ -1,10 +1,60 @@
 using System;
+using System.Configuration;
+using System.IO;
+using System.Net;
+using Engine.Dtd.Configuration;
 using Engine.Dtd.Schema;
+using Engine.Sgml;
 
 namespace Engine.Dtd
 {
     class EntityResolver
     {   
+        /// <summary>
+        /// Gets or sets the URL the relative identifiers of external entities are resolved against.
+        /// </summary>
+        public Uri BaseUrl { get; set; }
+
+        /// <summary>
+        /// Opens the text of an external entity. The public identifier is looked up in the
+        /// "catalog" section of the application configuration first; when the catalog does not
+        /// know it, the system identifier is opened.
+        /// </summary>
+        /// <param name="publicId">The public identifier of the entity or null.</param>
+        /// <param name="systemId">The system identifier of the entity or null.</param>
+        /// <returns>A reader of the text of the entity.</returns>
+        /// <exception cref="DtdException">The entity can not be located or downloaded.</exception>
+        public TextReader Resolve(String publicId, String systemId)
+        {
+            Uri url = null;
+            if(publicId != null)
+            {
+                EntityCatalogSection catalog = ConfigurationManager.GetSection("catalog") as EntityCatalogSection;
+                if(catalog != null)
+                {
+                    PublicElement element = catalog.PublicEntities[publicId];
+                    if(element != null)
+                        url = UrlResolver.ResolveUrl(this.BaseUrl, element.Uri);
+                }
+            }
+
+            if(url == null)
+            {
+                if(systemId == null)
+                    throw new DtdException(String.Format("The public identifier '{0}' is not in the entity catalog.", publicId));
+                url = UrlResolver.ResolveUrl(this.BaseUrl, systemId);
+            }
+
+            try
+            {
+                return new UrlResolver().GetEntity(url);
+            }
+            catch(WebException e)
+            {
+                throw new DtdException(String.Format("Could not download '{0}'. {1}", url, e.Message));
+            }
+        }
+
         public Boolean ResolveCharacterReference(EntityReader reader, out Char ch)
         {
             Int32 n = 0;

@@ -1,4 +1,4 @@
-namespace Engine.Sgml
+namespace Engine
 {
     using System;
     using System.Diagnostics;

@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Diagnostics;
 
-using Guard = Engine.GuardExtensions;
 
 namespace Engine.Sgml
 {

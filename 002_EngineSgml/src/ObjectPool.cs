@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 
-using Guard = Engine.GuardExtensions;
 
 namespace Engine.Sgml
 {

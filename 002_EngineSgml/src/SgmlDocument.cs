@@ -231,6 +231,8 @@ namespace Engine.Sgml {
     private void UpdateSchemaContext(DtdSchema schema) {
       Debug.Assert(schema != null);
       this.schema = schema;
+      if(parser != null)
+        parser.Context.Schema = schema;
       // The root declaration must accept the inclusion node anywhere, so its name is added once to
       // the inclusions; the check prevents duplicates across calls.
       if(!schema.RootDeclaration.ContentModel.Inclusions.Contains(InclusionNode.Instance.Name))

@@ -102,7 +102,7 @@ namespace Engine.Sgml
                 // Декодируем данные уже с обнруженной кодировкой.
                 DecodeBlock(ref this.position, ref this.readCharsCount, this.readBytesCount, bufferPosition);
             }
-            else if (bufferPosition > 0) // Кодировка определена по порядковой маркеру.
+            else // Кодировка определена по порядковой маркеру или по байтам '<'.
                 DecodeBlock(ref position, ref readCharsCount, readBytesCount, bufferPosition); // Декодируем прочитанные данные.
 
             return Encoding;

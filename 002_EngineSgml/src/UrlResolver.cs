@@ -4,7 +4,6 @@ using System.Net;
 using System.Text;
 using System.Diagnostics;
 
-using Guard = Engine.GuardExtensions;
 using Engine.Sgml.Decoding;
 
 namespace Engine.Sgml

@@ -253,10 +253,19 @@ namespace Engine.Sgml
         /// <summary>
         /// When overridden in a derived class, gets the namespace URI (as defined in the W3C Namespace specification) of the node on which the reader is positioned.
         /// </summary>
-        /// <returns>Always String.Empty.</returns>
+        /// <returns>
+        /// The namespace of namespace declarations (xmlns attributes) for those; otherwise
+        /// String.Empty, since the tree has no namespaces.
+        /// </returns>
         public override string NamespaceURI
         {
-            get { return string.Empty; }
+            // XML writers accept an xmlns attribute only in the reserved xmlns namespace.
+            get
+            {
+                if (nodeType == SgmlNodeType.Attribute && !attributeValueReaded && ((SAttribute)node).IsNamespace())
+                    return "http://www.w3.org/2000/xmlns/";
+                return string.Empty;
+            }
         }
 
         /// <summary>When overridden in a derived class, gets the type of the current node.</summary>

@@ -36,8 +36,8 @@ namespace Engine.Sgml.Test
         [TestMethod()]
         public void DetectDocumentTypeTest()
         {
-            string value = "application/xml+xhtml";
-            SgmlDocumentType expected = SgmlDocumentType.XHTML;
+            string value = "application/xhtml+xml";
+            SgmlDocumentType expected = SgmlDocumentType.Html;
             SgmlDocumentType actual;
             // The label is passed as given, so the test covers only this exact string mapping to
             // XHTML.

@@ -42,10 +42,10 @@ namespace Engine.Sgml.Test
       // must exist there or every test in this class fails in setup.
       DirectoryInfo root = Directory.GetParent(TestContext.TestDir).Parent;
       DirectoryInfo dtdSchemeDir =
-        new DirectoryInfo(Path.Combine(root.FullName, @"Engine.Sgml.Test\Scheme Samples"));
+        new DirectoryInfo(Path.Combine(root.FullName, "Scheme Samples"));
       DirectoryInfo savedDocDir =
-        new DirectoryInfo(Path.Combine(root.FullName, @"Engine.Sgml.Test\Saved Docs"));
-      root = new DirectoryInfo(Path.Combine(root.FullName, @"Engine.Sgml.Test\Document Samples"));
+        new DirectoryInfo(Path.Combine(root.FullName, "Saved Docs"));
+      root = new DirectoryInfo(Path.Combine(root.FullName, "Document Samples"));
       Assert.IsTrue(dtdSchemeDir.Exists);
       Assert.IsTrue(root.Exists);
       Assert.IsTrue(savedDocDir.Exists);

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Collections.Generic;
 
 using Engine.Dtd;
-using Engine.Sgml.HTML;
 using Engine.Dtd.Schema;
 
 using Microsoft.VisualStudio.TestTools.UnitTesting;
@@ -26,17 +25,17 @@ namespace Engine.Sgml.Test
         {
             SgmlDocument document = new SgmlDocument();
             
-            Uri uri = new Uri(@"C:\Documents and Settings\Sample User\Рабочий стол\SGML Document\Engine.Sgml.Test\Document Samples\Html Agility Pack Incorrect parsing of HTML4 optional end tags.html");
+            Uri uri = new Uri(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../Document Samples/Html Agility Pack Incorrect parsing of HTML4 optional end tags.html")));
 
             document.Load(uri);
 
             String docString = document.ToString(false);
         }
 
-        [TestMethod]
+        [TestMethod, Ignore("needs the internet")]
         public void LoadGoogleStartPage()
         {
-            DtdSchema dtd = DtdSchema.Load(new Uri(@"C:\Documents and Settings\Sample User\Рабочий стол\SGML Document\Engine.Sgml.Test\Scheme Samples\Xhtml1-strict.dtd"), "html");
+            DtdSchema dtd = DtdSchema.Load(new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml1-20020801/xhtml1-strict.dtd"), "html");
             
             SgmlDocument document = new SgmlDocument(dtd);
 
@@ -53,7 +52,7 @@ namespace Engine.Sgml.Test
         /// <summary>
         ///A test for Load (Document from Internet)
         ///</summary>
-        [TestMethod]
+        [TestMethod, Ignore("needs the internet")]
         public void LoadSpecifiedDocumentFromInternet()
         {
             Uri uri = new Uri("http://www.robotstxt.org/guidelines.html");
@@ -67,7 +66,7 @@ namespace Engine.Sgml.Test
         /// <summary>
         ///A test for Document Crawling
         ///</summary>
-        [TestMethod]
+        [TestMethod, Ignore("needs the internet")]
         public void LoadDocumentsFromInternetTest()
         {
             SgmlDocument document = new SgmlDocument();
@@ -175,7 +174,7 @@ namespace Engine.Sgml.Test
         {
         }
 
-        [TestMethod]
+        [TestMethod, Ignore("needs the internet")]
         public void LoadDocumentAndSave()
         {
             // The request copies the library's default HTTP settings, so the page is fetched the
@@ -203,7 +202,7 @@ namespace Engine.Sgml.Test
             String docFilename = @"Frame Declaration Null Error.xml";
             // Saves the raw page as a new sample under Document Samples, overwriting any existing
             // file with that name.
-            File.WriteAllText(Path.Combine(@"C:\Documents and Settings\Sample User\Рабочий стол\SGML Document\Engine.Sgml.Test\Document Samples", docFilename), rdr.ReadToEnd(), enc);
+            File.WriteAllText(Path.Combine(Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../Document Samples")), docFilename), rdr.ReadToEnd(), enc);
             Debug.Print(docFilename);
         }
     }

@@ -39,9 +39,9 @@ namespace Engine.Sgml.Test
 			// The solution folder is taken as the parent of the test results folder's parent. The
 			// sample folders are resolved from it, so moving TestDir breaks every local load.
 			DirectoryInfo solutionDir = System.IO.Directory.GetParent(TestContext.TestDir).Parent;
-			DirectoryInfo dtdSchemaDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, @"Engine.Sgml.Test\Scheme Samples"));
-            DirectoryInfo savedDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, @"Engine.Sgml.Test\Saved Docs"));
-			DirectoryInfo docDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, @"Engine.Sgml.Test\Document Samples"));
+			DirectoryInfo dtdSchemaDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, "Scheme Samples"));
+            DirectoryInfo savedDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, "Saved Docs"));
+			DirectoryInfo docDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, "Document Samples"));
 
 			// All three sample folders are checked, even though only the schema folder is kept for
 			// later use.
@@ -90,7 +90,7 @@ namespace Engine.Sgml.Test
 		[TestMethod]
 		public void GetDElementDeclarationTest()
 		{
-			DtdSchema schema = DtdSchema.Load(GetUrl("Xhtml1-strict.dtd"), "html");
+			DtdSchema schema = DtdSchema.Load(new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml1-20020801/xhtml1-strict.dtd"), "html");
 			// Each lookup is repeated, for both "u" and "U", so that a second call, which may hit
 			// cached state, must also give null.
 			DElementDeclaration dResult = schema.GetElementDeclaration("u");
@@ -105,8 +105,8 @@ namespace Engine.Sgml.Test
 			dResult1 = schema.GetElementDeclaration("U");
 			Assert.IsNull(dResult1);
 
-			// The same check runs against the web copy, so this test needs network access.
-			schema = DtdSchema.Load(new Uri("http://www.w3.org/TR/xhtml1/DTD/xhtml1-strict.dtd"), "html");
+			// The same check runs on a second load of the same DTD.
+			schema = DtdSchema.Load(new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml1-20020801/xhtml1-strict.dtd"), "html");
 			dResult = schema.GetElementDeclaration("u");
 			Assert.IsNull(dResult);
 
@@ -146,11 +146,11 @@ namespace Engine.Sgml.Test
             // next load, with "HTML", must succeed without a catch.
             try
             {
-                schema = DtdSchema.Load(new Uri("http://www.w3.org/TR/REC-html40/strict.dtd"), "html");
+                schema = DtdSchema.Load(new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-html40-19980424/strict.dtd"), "html");
             }
             catch(DtdException) {
             }
-            schema = DtdSchema.Load(new Uri("http://www.w3.org/TR/REC-html40/strict.dtd"), "HTML");
+            schema = DtdSchema.Load(new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-html40-19980424/strict.dtd"), "HTML");
         }
 
         [TestMethod]
@@ -161,7 +161,7 @@ namespace Engine.Sgml.Test
 			// The timeout is 200 * 1000, which is 200 seconds if it is counted in milliseconds. It
 			// allows for slow downloads of remote DTDs.
 			requestSettings.Timeout = 200 * 1000;
-			Uri location = new Uri("http://www.w3.org/TR/xhtml1/DTD/xhtml1-strict.dtd");
+			Uri location = new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml1-20020801/xhtml1-strict.dtd");
 			string encoding;
 			// The encoding reported by the resolver is not used. Load gets the stream and the
 			// location, and the location is kept to resolve relative references.
@@ -176,7 +176,7 @@ namespace Engine.Sgml.Test
 			UrlResolver urlResolver = new UrlResolver();
 			HttpRequestSettings requestSettings = new HttpRequestSettings();
 			requestSettings.Timeout = 200 * 1000;
-			Uri location = new Uri("http://www.w3.org/TR/REC-html40/frameset.dtd");
+			Uri location = new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-html40-19980424/frameset.dtd");
 			string encoding;
 			SgmlStream stream = urlResolver.GetEntity(location, requestSettings, out encoding);
 
@@ -189,7 +189,7 @@ namespace Engine.Sgml.Test
 			UrlResolver urlResolver = new UrlResolver();
 			HttpRequestSettings requestSettings = new HttpRequestSettings();
 			requestSettings.Timeout = 200 * 1000;
-			Uri location = new Uri("http://www.w3.org/TR/REC-html40-971218/loose.dtd");
+			Uri location = new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-html40-19980424/loose.dtd");
 			string encoding;
 			SgmlStream stream = urlResolver.GetEntity(location, requestSettings, out encoding);
 
@@ -202,7 +202,7 @@ namespace Engine.Sgml.Test
             UrlResolver urlResolver = new UrlResolver();
             HttpRequestSettings requestSettings = new HttpRequestSettings();
             requestSettings.Timeout = 200 * 1000;
-            Uri location = new Uri("http://www.w3.org/MarkUp/html-spec/html.dtd");
+            Uri location = new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/IETF/html.dtd");
             string encoding;
             SgmlStream stream = urlResolver.GetEntity(location, requestSettings, out encoding);
             DtdSchema schema = DtdSchema.Load(stream, location, "HTML");

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Collections.Generic;
 
 using Engine.Dtd.Schema;
-using Engine.Sgml.HTML;
 
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 
@@ -40,11 +39,11 @@ namespace Engine.Sgml.Test
             DirectoryInfo solutionDir = Directory.GetParent(TestContext.TestDir).Parent;
             
 
-            DirectoryInfo schemeDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, @"Engine.Sgml.Test\Scheme Samples"));
-            DirectoryInfo saveDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, @"Engine.Sgml.Test\Saved Docs"));
+            DirectoryInfo schemeDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, "Scheme Samples"));
+            DirectoryInfo saveDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, "Saved Docs"));
             
 
-            DirectoryInfo sourceDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, @"Engine.Sgml.Test\Document Samples"));
+            DirectoryInfo sourceDir = new DirectoryInfo(Path.Combine(solutionDir.FullName, "Document Samples"));
 
             // Stop here if the folders are missing, so that a missing sample file is not later
             // reported as a parser failure.
@@ -151,7 +150,7 @@ namespace Engine.Sgml.Test
         /// <summary>
         ///A test for Load (Document from Internet)
         ///</summary>
-        [TestMethod]
+        [TestMethod, Ignore("needs the internet")]
         public void LoadDocumentFromInternet()
         {
             SgmlDocument target = new SgmlDocument();
@@ -166,7 +165,7 @@ namespace Engine.Sgml.Test
         /// <summary>
         ///A test for Load (Document from Internet)
         ///</summary>
-        [TestMethod]
+        [TestMethod, Ignore("needs the internet")]
         public void LoadDocumentFromInternetGoogle()
         {
             // The DTD is fetched over the network, so this test needs internet access as well as

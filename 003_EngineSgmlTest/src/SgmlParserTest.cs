@@ -86,7 +86,7 @@ namespace Engine.Sgml.Test
 
       // This test loads its own schema from an absolute path and builds a local document and
       // parser, leaving the shared ones untouched.
-      DtdSchema dtdSchemaInfo = DtdSchema.Load(new Uri(@"C:\Documents and Settings\Lantevio\Рабочий стол\SGML Document\Engine.Sgml.Test\Scheme Samples\Xhtml1-strict.dtd"), "html");
+      DtdSchema dtdSchemaInfo = DtdSchema.Load(new Uri("/usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml1-20020801/xhtml1-strict.dtd"), "html");
       SgmlDocument document = new SgmlDocument(dtdSchemaInfo);
       ValidationRuleCollection syntax = new ValidationRuleCollection(dtdSchemaInfo.Names);
       syntax.Add(ValidationRuleCollection.EmptyRule);
@@ -328,7 +328,7 @@ namespace Engine.Sgml.Test
       {
         // This changes the shared document's type, and the change stays in force for tests that
         // run after this one.
-        document.DocumentType = SgmlDocumentType.HTML;
+        document.DocumentType = SgmlDocumentType.Html;
       }
       #endregion
       #region Set Context

@@ -42,7 +42,7 @@ namespace Engine.Sgml.Test {
         public void DetectEncodingTest() {
             // The sample file is read from this fixed absolute folder, so the test passes only on
             // a machine that has that exact path.
-            const string path = "C:\\Documents and Settings\\TestUser\\Рабочий стол\\SGML Document\\Engine.Sgml.Test\\Document Samples";
+            string path = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../Document Samples"));
             MemoryStream ms = new MemoryStream(File.ReadAllBytes(Path.Combine(path, "Detect Encoding Test 0100.xml")));
             // UTF-8 is passed only as the starting guess. The assertions below expect the encoding
             // detected from the document to replace it.

@@ -54,9 +54,9 @@ namespace Engine.Sgml.Test
       // TestDir sits below the solution folder. Its grandparent is taken as the root that holds
       // the Engine.Sgml.Test sample folders.
       System.IO.DirectoryInfo testDir = System.IO.Directory.GetParent(TestContext.TestDir).Parent;
-      System.IO.DirectoryInfo schemaDir = new System.IO.DirectoryInfo(System.IO.Path.Combine(testDir.FullName, @"Engine.Sgml.Test\Scheme Samples"));
-      System.IO.DirectoryInfo savePath = new System.IO.DirectoryInfo(System.IO.Path.Combine(testDir.FullName, @"Engine.Sgml.Test\Saved Docs"));
-      System.IO.DirectoryInfo fileDir = new System.IO.DirectoryInfo(System.IO.Path.Combine(testDir.FullName, @"Engine.Sgml.Test\Document Samples"));
+      System.IO.DirectoryInfo schemaDir = new System.IO.DirectoryInfo(System.IO.Path.Combine(testDir.FullName, "Scheme Samples"));
+      System.IO.DirectoryInfo savePath = new System.IO.DirectoryInfo(System.IO.Path.Combine(testDir.FullName, "Saved Docs"));
+      System.IO.DirectoryInfo fileDir = new System.IO.DirectoryInfo(System.IO.Path.Combine(testDir.FullName, "Document Samples"));
 
       // Missing sample folders fail in setup, so every test reports a clear failure instead of a
       // file-not-found error during Load.
@@ -333,7 +333,7 @@ namespace Engine.Sgml.Test
       Assert.IsTrue(matches.Last().EndIndex + 1 == poem.Nodes.Count);
       // Coverage alone is not enough: every capture must also be a valid match against the
       // declared model.
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
 
       VerifyAnthology(doc);
     }
@@ -572,7 +572,7 @@ namespace Engine.Sgml.Test
       IList<Capture> matches = matcher.Match(table);
       // Validity is checked only for the table's own children. Unlike most tests here, the
       // captures are not required to reach the last child.
-      Assert.IsTrue(matches.All(m => m.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(m => m.Entity.Match.Type == AccordanceTypes.Full));
 
       Assert.IsNotNull(table);
       // The table must be the only element in BODY after repair.
@@ -685,7 +685,7 @@ namespace Engine.Sgml.Test
       // Every capture must be a valid match, and the check on the next line requires the captures
       // to reach the last child. Together these mean the repaired element fully matches its
       // content model with nothing left over.
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       // EndIndex is zero-based, so adding 1 compares it against the child count. Example: 4
       // children need a last EndIndex of 3.
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
@@ -704,7 +704,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -721,7 +721,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -738,7 +738,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -755,7 +755,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -772,7 +772,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -789,7 +789,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -806,7 +806,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -823,7 +823,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -840,7 +840,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -857,7 +857,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -874,7 +874,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -891,7 +891,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
     
@@ -908,7 +908,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -925,7 +925,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -942,7 +942,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -959,7 +959,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -976,7 +976,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -993,7 +993,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1010,7 +1010,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1027,7 +1027,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1044,7 +1044,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1061,7 +1061,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1078,7 +1078,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1095,7 +1095,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1114,7 +1114,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("TABLE");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1131,7 +1131,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1148,7 +1148,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1165,7 +1165,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1182,7 +1182,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1199,7 +1199,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1216,7 +1216,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1233,7 +1233,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1250,7 +1250,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1267,7 +1267,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1284,7 +1284,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
     
@@ -1301,7 +1301,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1318,7 +1318,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1335,7 +1335,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1352,7 +1352,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1369,7 +1369,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1386,7 +1386,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1403,7 +1403,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1420,7 +1420,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1437,7 +1437,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1454,7 +1454,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1471,7 +1471,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1488,7 +1488,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1505,7 +1505,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
     
@@ -1544,7 +1544,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1561,7 +1561,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1578,7 +1578,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1595,7 +1595,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1612,7 +1612,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1629,7 +1629,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1646,7 +1646,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1663,7 +1663,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1680,7 +1680,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1697,7 +1697,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1714,7 +1714,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1731,7 +1731,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1748,7 +1748,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1765,7 +1765,7 @@ namespace Engine.Sgml.Test
       SElement element = doc.SelectElement("ELEMENT");
       Assert.IsNotNull(element);
       IList<Capture> matches = matcher.Match(element);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == element.Nodes.Count);
     }
 
@@ -1782,7 +1782,7 @@ namespace Engine.Sgml.Test
 
       ModelMatcher matcher = new ModelMatcher();
       IList<Capture> matches = matcher.Match(doc.Root.FirstNode);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       // The matcher runs on the first child of the document root, which is the document element.
       // The coverage check therefore counts that element's children, not the root's.
       Assert.IsTrue(matches.Last().EndIndex + 1 == doc.Root.FirstNode.Nodes.Count);
@@ -1799,7 +1799,7 @@ namespace Engine.Sgml.Test
 
       ModelMatcher matcher = new ModelMatcher();
       IList<Capture> matches = matcher.Match(doc.Root.FirstNode);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == doc.Root.FirstNode.Nodes.Count);
     }
 
@@ -1840,7 +1840,7 @@ namespace Engine.Sgml.Test
       // Last() on an empty capture list throws, so an element that yields no captures fails rather
       // than passing vacuously.
       IList<Capture> matches = matcher.Match(doc.Root.FirstNode);
-      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Valid));
+      Assert.IsTrue(matches.All(c => c.Entity.Match.Type == AccordanceTypes.Full));
       Assert.IsTrue(matches.Last().EndIndex + 1 == doc.Root.FirstNode.Nodes.Count);
     }
   }

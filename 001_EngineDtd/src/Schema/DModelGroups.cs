@@ -200,6 +200,15 @@ namespace Engine.Dtd.Schema
         }
 
         /// <summary>
+        /// Returns the first element of the current model groups in the depth-first order.
+        /// </summary>
+        /// <returns>The first element or null if the model groups are empty.</returns>
+        internal IModelGroupsNode NextGroupItem()
+        {
+            return ModelGroupsNodeExtension.NextGroupItem(this);
+        }
+
+        /// <summary>
         /// Gets the number of elements or model groups contained in the collection.
         /// </summary>
         /// <value>The number of items contained in the collection.</value>

@@ -57,7 +57,10 @@ namespace Engine.Dtd.Schema
                         this.entityReader.ReadChar();  //'%' skip
                         name = this.entityReader.ReadNameToken();
                         this.entityReader.ReadChar();  //';' skip
-                        EntityManager.PushEntity(this.entityReader, this.ResolveEntity((DExternalEntity)this.ParameterEntities[name]));
+                        DEntity parameter;
+                        if(!this.ParameterEntities.TryGetValue(name, out parameter))
+                            throw new DtdException(String.Format("Reference to undefined parameter entity '{0}' was not found.", name), this.entityReader.Context());
+                        EntityManager.PushEntity(this.entityReader, this.ResolveEntity((DExternalEntity)parameter));
                         this.ReadState = DtdReaderState.ReadStartEntity;
                         break;
                     case '-':
@@ -154,11 +157,11 @@ namespace Engine.Dtd.Schema
             }
             catch(IOException)
             {
-                throw new DtdException(String.Format("Could not resolve an external entity '{0}'. {1}.", entity.Name, this.entityReader.Context()));
+                throw new DtdException(String.Format("Could not resolve an external entity '{0}'. {1}.", entity.Name, this.entityReader.Context()), this.entityReader.Context());
             }
             catch(DtdException)
             {
-                throw new DtdException(String.Format("Could not resolve an external entity '{0}'. {1}.", entity.Name, this.entityReader.Context()));
+                throw new DtdException(String.Format("Could not resolve an external entity '{0}'. {1}.", entity.Name, this.entityReader.Context()), this.entityReader.Context());
             }
         }
 
@@ -645,13 +648,15 @@ namespace Engine.Dtd.Schema
                 switch(contentType)
                 {
                     case DContentModelType.Default:
-                        throw new InvalidOperationException("The content type 'Default' could not be empty.");
+                        throw new DtdException("Invalid content model. Expecting '(' or one of 'CDATA', 'RCDATA', 'EMPTY', 'ANY'.", this.entityReader.Context());
                     case DContentModelType.CData:
                         model.Add(new DElement(DName.CData, DElementOccurrence.ZeroOrMore));
                         break;
                     case DContentModelType.RCData:
                         break;
                     case DContentModelType.Empty:
+                        break;
+                    case DContentModelType.Any:
                         break;
                     default:
                         throw new InvalidOperationException("Unknown the content type of a model.");

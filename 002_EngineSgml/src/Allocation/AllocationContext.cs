@@ -70,6 +70,11 @@ namespace Engine.Sgml.Allocation
         public DtdSchema Schema { get; internal set; }
 
         /// <summary>
+        /// Gets or sets the trace source that reports the allocations.
+        /// </summary>
+        public System.Diagnostics.TraceSource TraceSource { get; internal set; }
+
+        /// <summary>
         /// Gets the scoped block that is executed on every iteration.
         /// </summary>
         public BlockItemCollection Blocks

@@ -27,6 +27,12 @@ namespace Engine.Sgml.Decoding
         /// x-token := "X-" token
         /// </summary>
         static Regex contentTypeRegex = new Regex(@"((?'type'[!#-'*-+\-.0-9A-Z^-z|~]+)\s*\/\s*(?'subtype'[!#-'*-+\-.0-9A-Z^-z|~]+))+(?'parameter'\s*;\s*(?'attribute'[!#-'*-+\-.0-9A-Z^-z|~]+)\s*=\s*(?'value'[!#-'*-+\-.0-9A-Z^-z|~]+))?", RegexOptions.ExplicitCapture | RegexOptions.CultureInvariant);
+
+        static Detector()
+        {
+            // Code pages such as windows-1251 that META tags name are not built in.
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
         
         /// <summary>
         /// Detects encoding from <see cref="Content-Type"/>;
@@ -186,8 +192,9 @@ namespace Engine.Sgml.Decoding
                             // is why it is popped below when no encoding is returned.
                             SElement element = elementReader.Read(reader, root, context);
 
-                            // The cast assumes the attribute value, when present, is a string.
-                            string encoding = (string)element.Attribute("encoding");
+                            // The declaration keeps its pseudo-attributes in its value.
+                            Match match = Regex.Match(element.Value, @"encoding\s*=\s*[""']([^""']*)");
+                            string encoding = match.Success ? match.Groups[1].Value : null;
                             if (encoding != null)
                             {
                                 try
@@ -376,22 +383,24 @@ namespace Engine.Sgml.Decoding
 
                 switch (prediction)
                 {
-                    case 0xFEFFFEFF:
-                    // 0x3C000000 is '<' as four bytes with its value byte last, so it matches
-                    // without any byte order mark.
-                    case 0x3C000000:
+                    case 0x0000FEFF:
                         {
                             // UCS-4 BigEndianEncoding
                             index += 4;
                             return new Ucs4DecoderBigEngian();
                         }
-                    case 0xFFFEFFFE:
+                    // 0x0000003C is '<' as four bytes with its value byte last; it has no byte
+                    // order mark to skip, so the '<' stays to be decoded.
                     case 0x0000003C:
+                        return new Ucs4DecoderBigEngian();
+                    case 0xFFFE0000:
                         {
                             // UCS-4 LittleEndianEncoding
                             index += 4;
                             return new Ucs4DecoderLittleEndian();
                         }
+                    case 0x3C000000:
+                        return new Ucs4DecoderLittleEndian();
                 }
 
                 // Get the first three bytes.
@@ -416,17 +425,16 @@ namespace Engine.Sgml.Decoding
                     // 0xFEFF: This is a encoding signature
                     // for "UCS-2".
                     case 0x0000FEFF:
-                    // 0x3C00 is '<' in UTF-16 big-endian; index still moves by two, consuming that
-                    // character.
-                    case 0x00003C00:
                         {
                             index += 2;
 
                             // UTF-16/UCS-2, big-endian
                             return Encoding.BigEndianUnicode.GetDecoder();
                         }
-                    case 0x0000FFFE:
+                    // 0x003C is '<' in UTF-16 big-endian; without a mark nothing is skipped.
                     case 0x0000003C:
+                        return Encoding.BigEndianUnicode.GetDecoder();
+                    case 0x0000FFFE:
                         {
                             index += 2;
 
@@ -434,6 +442,8 @@ namespace Engine.Sgml.Decoding
                             // or '<' as 3C 00.
                             return new UnicodeEncoding(false, false).GetDecoder();
                         }
+                    case 0x00003C00:
+                        return new UnicodeEncoding(false, false).GetDecoder();
                 }
             }
 

@@ -21,6 +21,11 @@ namespace Engine.Sgml.Matching
 		/// Indicates that the specified pattern contains elements that are identifiable within
 		/// the parent element.
 		/// </summary>
-		Full
+		Full,
+
+		/// <summary>
+		/// Indicates that the pattern captured no content and does not require any.
+		/// </summary>
+		Empty
 	}
 }

@@ -87,9 +87,9 @@ namespace Engine.Sgml.Matching {
 				if (captures.Any(c => c.Entity.IsModelMatch && c.Entity.Match.Type != AccordanceTypes.Full)) {
 					return AccordanceTypes.Partial;
 				} else {
-					// Every required member of a non-sequence group must have a successful
-					// capture.
-					for (int i = 0; i < model.Count; i++) {
+					// Every required member of a group of any order must have a successful
+					// capture; a choice is full with the one alternative it captured.
+					for (int i = 0; model.OrderType == DGroupOrderType.AnyOrder && i < model.Count; i++) {
 						if (model[i].MustPresent()) {
 							Capture? cap = captures.FindBy(model[i]);
 							if (cap == null || !cap.Value.Success)

@@ -39,10 +39,10 @@ namespace Engine.Sgml.Matching
         Debug.Assert(endIndex == end.OrderIndex + 1, ErrorMessage);
         Debug.Assert(startIndex == endIndex, ErrorMessage);
       }
-      else if (match.Type == MatchType.Capture 
+      else if (match.Captures.Count(c => c.Success) == 1 && match.Captures.First(c => c.Success).Entity.IsElement
         && !match.Captures.Any(c => c.Entity.IsInclusion))
       {
-        // match.Type == MatchType.Capture
+        // match captures a single element
         //    && !match.Captures.Any(c => c.Entity.IsInclusion)
         Debug.Assert(end != null, ErrorMessage);
         Debug.Assert(startIndex == endIndex, ErrorMessage);
@@ -50,7 +50,7 @@ namespace Engine.Sgml.Matching
       }
       else
       {
-        // match has one or more captures or match.Type == MatchType.Model
+        // match has one or more captures or captures a model match
         Debug.Assert(end != null);
         Debug.Assert(startIndex == start.OrderIndex, ErrorMessage);
         Debug.Assert(endIndex == end.OrderIndex, ErrorMessage);
@@ -67,9 +67,9 @@ namespace Engine.Sgml.Matching
 
       #endregion
 
-      // Only sequence groups are expected to keep captures from one submodel unless occurrence
+      // Only choice groups are expected to keep captures from one submodel unless occurrence
       // allows repetition.
-      if (match.Model.OrderType == Engine.Dtd.Schema.DGroupOrderType.Sequence)
+      if (match.Model.OrderType == Engine.Dtd.Schema.DGroupOrderType.OnlyOne)
         VerifyMatchWithOnlyOneModel(match);
 
       Verify(match.Captures);
@@ -90,15 +90,15 @@ namespace Engine.Sgml.Matching
         var model = models.First().Entity.Model;
         if (models.All(c => c.Entity.Model == model))
           Debug.Assert(
-              !(model.Occurrence != Engine.Dtd.Schema.DElementOccurrence.Repetition
-              && model.Occurrence != Engine.Dtd.Schema.DElementOccurrence.Optional
-              && match.Model.Occurrence != Engine.Dtd.Schema.DElementOccurrence.Repetition)
-              || match.Model.Occurrence == Engine.Dtd.Schema.DElementOccurrence.Optional,
+              !(!model.CanRecur()
+              && !model.CanSkipped()
+              && !match.Model.CanRecur())
+              || match.Model.CanSkipped(),
               "The match object with only one model groups has too many capture objects.");
         else
           Debug.Assert(
-            match.Model.Occurrence == Engine.Dtd.Schema.DElementOccurrence.Repetition
-            || match.Model.Occurrence == Engine.Dtd.Schema.DElementOccurrence.Optional,
+            match.Model.CanRecur()
+            || match.Model.CanSkipped(),
             "The match object with only one model groups has too many capture objects.");
       }
     }

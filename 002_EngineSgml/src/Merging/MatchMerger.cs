@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 
-using Guard = Engine.GuardExtensions;
 using Engine.Dtd.Schema;
 using Engine.Sgml.Matching;
 

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Linq;
 
-using Guard = Engine.GuardExtensions;
 using Engine.Dtd.Schema;
 using Engine.Sgml.Matching;
 

@@ -1,6 +1,5 @@
 using Engine.Dtd.Schema;
 using System.Diagnostics;
-using Engine.Dtd.Parser;
 
 namespace Engine.Sgml.Parser
 {

@@ -1,4 +1,3 @@
-using Guard = Engine.GuardExtensions;
 
 namespace Engine.Sgml.Validation
 {

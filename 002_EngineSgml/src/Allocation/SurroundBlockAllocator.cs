@@ -1,0 +1,57 @@
+using Engine.Dtd.Schema;
+using Engine.Sgml.Merging;
+using Engine.Sgml.Validation;
+using Engine.Sgml.Validation.Rules;
+
+namespace Engine.Sgml.Allocation
+{
+    /// <summary>
+    /// Surrounds a block with a wrapper its ancestor takes and that takes the block: the rule of
+    /// the ancestor decides first, otherwise the wrapper is the first required, then optional, item
+    /// of the ancestor's model that can contain an element of the block.
+    /// </summary>
+    sealed class SurroundBlockAllocator : IBlockAllocator
+    {
+        public void Allocate(BlockItem item, AllocationContext context)
+        {
+            Guard.ArgumentNotNull(item, "item");
+            Guard.ArgumentNotNull(context, "context");
+
+            for (int i = 0; i < item.InconsistentBlocks.Count; i++)
+            {
+                InconsistentBlock block = item.InconsistentBlocks[i];
+                if (block.Count == 0)
+                    continue;
+
+                SElement ancestor = block.Ancestor;
+                IValidationRule rule = context.Rules[ancestor];
+
+                if (rule.CanSurround(block, ancestor))
+                {
+                    if (rule.Surround(block, ancestor))
+                        block.Clear();
+                    continue;
+                }
+
+                IModelGroupsNode group = null;
+                for (int j = 0; j < block.Count && group == null; j++)
+                    group = AllocationHelper.FindAncestor(block[j], ancestor);
+
+                if (group == null)
+                    continue;
+
+                SElement wrapper = AllocationHelper.CreateWrapper(ancestor, group.Declaration);
+                AllocationHelper.Surround(block, wrapper);
+
+                if (context.TraceSource != null)
+                {
+                    context.TraceSource.TraceConstructedElement(wrapper, ancestor, wrapper.OrderIndex);
+                    for (int j = 0; j < block.Count; j++)
+                        context.TraceSource.TraceSurroundElement(block[j]);
+                }
+
+                block.Clear();
+            }
+        }
+    }
+}
