@@ -40,7 +40,7 @@ namespace Engine.Sgml.Test
             SgmlDocumentType expected = SgmlDocumentType.Html;
             SgmlDocumentType actual;
             // The label is passed as given, so the test covers only this exact string mapping to
-            // XHTML.
+            // Html.
             actual = Engine.Sgml.Decoding.Detector.DetectDocumentType(value);
             Assert.AreEqual(expected, actual);
         }

@@ -63,17 +63,23 @@ namespace Engine.Sgml.Test
         public void CreateEntityCatalogTest()
         {
             EntityCatalogSection section = new EntityCatalogSection();
-            // Public identifiers map either to bare file names or to absolute http URLs. Both
-            // kinds are stored side by side in one catalog.
+            // Public identifiers map either to bare file names or to absolute URLs (here the files of
+            // w3c-sgml-lib). Both kinds are stored side by side in one catalog.
             section.PublicEntities.Add(new PublicElement("-//W3C//DTD HTML 4.0//EN", "strict.dtd"));
             section.PublicEntities.Add(new PublicElement("-//W3C//DTD HTML 4.0 Transitional//EN", "loose.dtd"));
             section.PublicEntities.Add(new PublicElement("-//W3C//DTD HTML 4.01 Transitional//EN", "loose.dtd"));
-            section.PublicEntities.Add(new PublicElement("-//W3C//DTD XHTML 1.1//EN", "http://www.w3.org/TR/xhtml11/DTD/xhtml11.dtd"));
-            section.PublicEntities.Add(new PublicElement("-//W3C//DTD XHTML 1.0 Strict//EN", "http://www.w3.org/TR/xhtml1/DTD/xhtml1-strict.dtd"));
-            section.PublicEntities.Add(new PublicElement("-//W3C//DTD XHTML 1.0 Transitional//EN", "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd"));
-            section.PublicEntities.Add(new PublicElement("-//W3C//DTD XHTML 1.0 Frameset//EN", "http://www.w3.org/TR/xhtml1/DTD/xhtml1-frameset.dtd"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//DTD XHTML 1.1//EN", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml11-20101123/xhtml11.dtd"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//DTD XHTML 1.0 Strict//EN", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml1-20020801/xhtml1-strict.dtd"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//DTD XHTML 1.0 Transitional//EN", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml1-20020801/xhtml1-transitional.dtd"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//DTD XHTML 1.0 Frameset//EN", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml1-20020801/xhtml1-frameset.dtd"));
             section.PublicEntities.Add(new PublicElement("-//WAPFORUM//DTD XHTML Mobile 1.0//EN", "http://www.wapforum.org/DTD/xhtml-mobile10.dtd"));
-            section.PublicEntities.Add(new PublicElement("ISO 8879-1986//ENTITIES Added Latin 1//EN//HTML", "http://www.w3.org/2003/entities/iso8879/isolat1.ent"));
+            section.PublicEntities.Add(new PublicElement("ISO 8879-1986//ENTITIES Added Latin 1//EN//HTML", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/IETF/ISOlat1.ent"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//ENTITIES Latin1//EN//HTML", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-html401-19991224/HTMLlat1.ent"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//ENTITIES Symbols//EN//HTML", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-html401-19991224/HTMLsymbol.ent"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//ENTITIES Special//EN//HTML", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-html401-19991224/HTMLspecial.ent"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//ENTITIES Latin 1 for XHTML//EN", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml-modularization-20100729/xhtml-lat1.ent"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//ENTITIES Symbols for XHTML//EN", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml-modularization-20100729/xhtml-symbol.ent"));
+            section.PublicEntities.Add(new PublicElement("-//W3C//ENTITIES Special for XHTML//EN", "file:///usr/share/xml/w3c-sgml-lib/schema/dtd/REC-xhtml-modularization-20100729/xhtml-special.ent"));
             // This writes to the configuration file of the running test host. Other tests that
             // read the catalog section see the saved state.
             System.Configuration.Configuration configuration = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);

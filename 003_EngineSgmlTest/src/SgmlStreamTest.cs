@@ -40,8 +40,8 @@ namespace Engine.Sgml.Test {
 
         [TestMethod]
         public void DetectEncodingTest() {
-            // The sample file is read from this fixed absolute folder, so the test passes only on
-            // a machine that has that exact path.
+            // The sample file is read from the Document Samples folder of the test project, three
+            // levels above the output folder.
             string path = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../Document Samples"));
             MemoryStream ms = new MemoryStream(File.ReadAllBytes(Path.Combine(path, "Detect Encoding Test 0100.xml")));
             // UTF-8 is passed only as the starting guess. The assertions below expect the encoding

@@ -46,6 +46,16 @@ namespace Engine.Dtd.Schema
         }
 
         /// <summary>
+        /// Makes the specified name the one that a lookup without case finds, so that an element
+        /// name wins over an attribute name that differs from it only in case.
+        /// </summary>
+        /// <param name="name">A name of the collection.</param>
+        internal void SetIgnoreCaseName(DName name)
+        {
+            this.ignoreCaseNames[name.ToString()] = name;
+        }
+
+        /// <summary>
         /// Gets the shared instance of the specified name.
         /// </summary>
         /// <param name="name">A name to look up.</param>

@@ -125,6 +125,8 @@ namespace Engine.Dtd.Schema
         {
             foreach(DElementDeclaration declaration in this.elements.Values)
             {
+                this.Names.SetIgnoreCaseName(declaration.Name);
+
                 DAttributeDeclaration attributeDeclaration;
                 if(this.attributes.TryGetValue(declaration.Name, out attributeDeclaration))
                     declaration.Attributes = attributeDeclaration;

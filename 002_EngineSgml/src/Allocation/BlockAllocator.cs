@@ -6,9 +6,10 @@ using Engine.Sgml.Validation.Rules;
 namespace Engine.Sgml.Allocation
 {
     /// <summary>
-    /// Moves each block of an item to the nearest place whose content model takes it. A block no
-    /// place takes is handed to the in-blocks and the surround allocators; a block that is left
-    /// after them is reported and dropped from the item, staying where it is.
+    /// Allocates the blocks of an item: first the in-blocks allocator nests elements in the block
+    /// itself, then the surround allocator wraps blocks in a wrapper the ancestor lacks, and the
+    /// blocks left are moved to the nearest place whose content model takes them. A block that is
+    /// left after that is reported and dropped from the item, staying where it is.
     /// </summary>
     sealed class BlockAllocator : IBlockAllocator
     {
@@ -29,6 +30,9 @@ namespace Engine.Sgml.Allocation
         {
             Guard.ArgumentNotNull(item, "item");
             Guard.ArgumentNotNull(context, "context");
+
+            context.GetBlockAllocator("InBlocksAllocator").Allocate(item, context);
+            context.GetBlockAllocator("SurroundBlockAllocator").Allocate(item, context);
 
             var blocks = item.InconsistentBlocks;
             for (int i = 0; i < blocks.Count; i++)
@@ -51,9 +55,6 @@ namespace Engine.Sgml.Allocation
                             context.TraceSource.TraceSuccessAllocation(elements[j]);
                 }
             }
-
-            context.GetBlockAllocator("InBlocksAllocator").Allocate(item, context);
-            context.GetBlockAllocator("SurroundBlockAllocator").Allocate(item, context);
 
             for (int i = 0; i < blocks.Count; i++)
             {

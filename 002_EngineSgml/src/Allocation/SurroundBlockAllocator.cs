@@ -7,8 +7,10 @@ namespace Engine.Sgml.Allocation
 {
     /// <summary>
     /// Surrounds a block with a wrapper its ancestor takes and that takes the block: the rule of
-    /// the ancestor decides first, otherwise the wrapper is the first required, then optional, item
-    /// of the ancestor's model that can contain an element of the block.
+    /// the ancestor decides first, otherwise the wrapper is the item of the ancestor's model that
+    /// can contain an element of the block, if that item is required and not one alternative of a
+    /// choice. An ancestor that already has such a child gets no second one; the block is to be
+    /// moved into it. The elements of the block the wrapper does not take are split off.
     /// </summary>
     sealed class SurroundBlockAllocator : IBlockAllocator
     {
@@ -37,8 +39,28 @@ namespace Engine.Sgml.Allocation
                 for (int j = 0; j < block.Count && group == null; j++)
                     group = AllocationHelper.FindAncestor(block[j], ancestor);
 
-                if (group == null)
+                if (group == null ||
+                    !group.MustPresent() ||
+                    group.Parent.OrderType == DGroupOrderType.OnlyOne ||
+                    ancestor.Nodes[group.Name] != null)
                     continue;
+
+                // The wrapper takes only the elements its model accepts; each run of the others is
+                // left in a block of its own, to be surrounded or moved next.
+                InconsistentBlock rest = null;
+                for (int j = 0, k = i; j < block.Count; j++)
+                {
+                    if (!group.Declaration.ContentModel.Exists(block[j].DName))
+                    {
+                        if (rest == null || !rest.CanAddElement(block[j]))
+                        {
+                            rest = new InconsistentBlock(ancestor);
+                            item.InconsistentBlocks.Insert(++k, rest);
+                        }
+                        rest.Add(block[j]);
+                        block.RemoveAt(j--);
+                    }
+                }
 
                 SElement wrapper = AllocationHelper.CreateWrapper(ancestor, group.Declaration);
                 AllocationHelper.Surround(block, wrapper);

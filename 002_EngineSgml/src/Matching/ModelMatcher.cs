@@ -214,6 +214,7 @@ namespace Engine.Sgml.Matching
                     match.Captures.Add(item);
             }
 
+            MatchInclusions(match, ref element, contentModel);
             MatchFinalizer.Finalize(match);
         }
     }

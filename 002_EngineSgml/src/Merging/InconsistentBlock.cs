@@ -59,13 +59,13 @@ namespace Engine.Sgml.Merging
         }
 
         /// <summary>
-        /// An element can join the block if it is a child of the block's ancestor that comes after
-        /// the elements already in it.
+        /// An element can join the block if it is a child of the block's ancestor that directly
+        /// follows the last element in it, comments and whitespace aside.
         /// </summary>
         public bool CanAddElement(SElement element)
         {
             return object.ReferenceEquals(element.Parent, ancestor) &&
-                (elements.Count == 0 || element.OrderIndex > LastElement.OrderIndex);
+                (elements.Count == 0 || object.ReferenceEquals(LastElement.NextNonInclusionNode(), element));
         }
 
         public void Add(SElement element)

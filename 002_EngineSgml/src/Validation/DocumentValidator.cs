@@ -68,6 +68,18 @@ namespace Engine.Sgml.Validation
 
             // Items whose blocks were all left in place are done; the others are matched again.
             blocks.RemoveAllocated();
+
+            // An element that took a block is matched again as well, to put the block in order.
+            for (int i = 0, count = blocks.Count; i < count; i++)
+            {
+                foreach (InconsistentBlock block in blocks[i].InconsistentBlocks)
+                {
+                    IList<InconsistentBlock> moved;
+                    if (!object.ReferenceEquals(block.Ancestor, blocks[i].Ancestor) && !blocks.TryGetBlocks(block.Ancestor, out moved))
+                        blocks.Add(block.Ancestor, new List<InconsistentBlock> { block });
+                }
+            }
+
             if (blocks.Count > 0)
                 context.GetStrategy("InnerBlocksAllocation").Allocate(blocks, context);
 
@@ -91,7 +103,13 @@ namespace Engine.Sgml.Validation
                         captures.Any(c => c.Entity.IsModelMatch && c.Entity.Match.Type == AccordanceTypes.Partial) &&
                         assembler.BuildRequired(element);
 
+                    SElement[] children = element.Nodes.ToArray();
                     IList<InconsistentBlock> inconsistentBlocks = matchMerger.Merge(captures);
+
+                    // The merge moves children to the places their model items take.
+                    for (int i = 0; i < children.Length; i++)
+                        if (children[i].OrderIndex != i && object.ReferenceEquals(children[i].Parent, element))
+                            document.TraceSource.TraceMoveElement(element, children[i], children[i].OrderIndex);
                     if (inconsistentBlocks.Count > 0 || uncompleted)
                         blocks.Add(element, inconsistentBlocks, uncompleted);
                 }
