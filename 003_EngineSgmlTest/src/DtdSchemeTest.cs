@@ -240,6 +240,21 @@ namespace Engine.Sgml.Test
 		}
 
 		[TestMethod]
+		public void LoadMalformedSchema()
+		{
+			// An unclosed name group must be reported with the place it was found.
+			try
+			{
+				DtdSchema.Load(new StringReader("<!ELEMENT A - - (B|C>"), null, "A");
+				Assert.Fail("A malformed DTD was loaded.");
+			}
+			catch (DtdException e)
+			{
+				StringAssert.StartsWith(e.Context, "Ln 1 Col 21");
+			}
+		}
+
+		[TestMethod]
 		public void LoadEmptySchema()
 		{
 			// A DtdException is caught and its Message and Context are read. Any other exception

@@ -210,6 +210,25 @@ namespace Engine.Sgml.Test
         }
 
         /// <summary>
+        ///A test for Save (Save Document to the Stream with an encoding) and ToXml
+        ///</summary>
+        [TestMethod]
+        public void SaveDocumentWithEncodingAndReadAsXml()
+        {
+            SgmlDocument doc = new SgmlDocument();
+            doc.Load(new StringReader("<p title=\"Привет\">Текст &amp; <b>xmlns</b><br>"));
+
+            MemoryStream saveStream = new MemoryStream();
+            doc.Save(saveStream, Encoding.Unicode);
+            String saveDocString = Encoding.Unicode.GetString(saveStream.ToArray());
+            StringAssert.Contains(saveDocString, "title=\"Привет\">Текст &amp; <b>xmlns</b><br/>");
+
+            System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+            xml.LoadXml(doc.ToXml());
+            Assert.AreEqual("Текст & xmlns", xml.SelectSingleNode("//p").InnerText);
+        }
+
+        /// <summary>
         ///A test for Save (Save Document to the Stream)
         ///</summary>
         [TestMethod]
