@@ -46,21 +46,6 @@ namespace Engine.Sgml
     }
 
     /// <summary>
-    /// Resets every field, so an attribute handed back by Push can be filled again. OrderIndex is
-    /// kept because the collection sets it.
-    /// </summary>
-    public void Clear()
-    {
-      this.Name = SName.Empty;
-      this.DName = null;
-      this.NodeType = SgmlNodeType.None;
-      this.Value = null;
-      this.Parent = null;
-      this.LineNumber = 0;
-      this.LinePosition = 0;
-    }
-
-    /// <summary>
     /// Clears the attribute and gives it the specified name.
     /// </summary>
     /// <param name="name">The attribute name.</param>

@@ -259,15 +259,9 @@ namespace Engine.Sgml
     /// Resets every field and empties the child nodes and attributes, so a node handed back by
     /// Push can be filled again. OrderIndex is kept because the collection sets it.
     /// </summary>
-    public void Clear()
+    public override void Clear()
     {
-      this.Name = SName.Empty;
-      this.DName = null;
-      this.NodeType = SgmlNodeType.None;
-      this.Value = null;
-      this.Parent = null;
-      this.LineNumber = 0;
-      this.LinePosition = 0;
+      base.Clear();
       this.IsEmpty = false;
       this.declaration = null;
       this.constructed = false;

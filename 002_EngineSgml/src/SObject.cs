@@ -92,6 +92,21 @@ namespace Engine.Sgml
     }
 
     /// <summary>
+    /// Resets every field, so a node handed back by Push can be filled again. OrderIndex is kept
+    /// because the collection sets it.
+    /// </summary>
+    public virtual void Clear()
+    {
+      this.Name = SName.Empty;
+      this.DName = null;
+      this.NodeType = SgmlNodeType.None;
+      this.Value = null;
+      this.Parent = null;
+      this.LineNumber = 0;
+      this.LinePosition = 0;
+    }
+
+    /// <summary>
     /// Gets the position of the node as text for messages.
     /// </summary>
     /// <returns>The position, for example "Ln 7 Col 3".</returns>

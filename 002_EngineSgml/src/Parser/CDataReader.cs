@@ -22,11 +22,7 @@ namespace Engine.Sgml.Parser
 
         public SElement Read(SgmlStreamReader reader, SElement parent, Context context)
         {
-            SElement node = parent.Nodes.Push();
-            node.Clear();
-            node.Parent = parent;
-            node.LineNumber = context.LineNumber;
-            node.LinePosition = context.LinePosition;
+            SElement node = context.PushNode(parent);
             node.Name = SName.Empty;
             node.DName = DName.CData;
             node.NodeType = SgmlNodeType.CData;

@@ -72,5 +72,18 @@ namespace Engine.Sgml.Parser
             LineNumber = reader.LineNumber;
             LinePosition = reader.LinePosition;
         }
+
+        /// <summary>
+        /// Pushes a cleared node onto the parent's nodes, placed at the current line information.
+        /// </summary>
+        public SElement PushNode(SElement parent)
+        {
+            SElement node = parent.Nodes.Push();
+            node.Clear();
+            node.Parent = parent;
+            node.LineNumber = LineNumber;
+            node.LinePosition = LinePosition;
+            return node;
+        }
     }
 }

@@ -10,11 +10,7 @@ namespace Engine.Sgml.Parser
     {
         public SElement Read(SgmlStreamReader reader, SElement parent, Context context)
         {
-            SElement node = parent.Nodes.Push();
-            node.Clear();
-            node.Parent = parent;
-            node.LineNumber = context.LineNumber;
-            node.LinePosition = context.LinePosition;
+            SElement node = context.PushNode(parent);
             node.NodeType = SgmlNodeType.ProcessingInstruction;
             node.Name = context.NameReader.ScanPrefixNameToken(reader) ?? string.Empty;
 
