@@ -6,9 +6,9 @@ namespace Engine.Sgml.Merging
     /// Places the captures of a choice group. Positions are found as in a sequence, but a capture
     /// with no counterpart is never added, since a choice holds one alternative only.
     /// </summary>
-    internal sealed class OnlyOneCaptureAllocator : ICaptureAllocator
+    internal class OnlyOneCaptureAllocator : ICaptureAllocator
     {
-        private SequenceCaptureAllocator placement = new SequenceCaptureAllocator();
+        protected SequenceCaptureAllocator placement = new SequenceCaptureAllocator();
 
         public void Insert(Match match, ref Capture capture, ref int index)
         {
@@ -20,7 +20,7 @@ namespace Engine.Sgml.Merging
             placement.Replace(match, ref capture, index);
         }
 
-        public bool Add(Match match, ref Capture capture)
+        public virtual bool Add(Match match, ref Capture capture)
         {
             // A second alternative does not fit a choice, so the caller leaves it where it was.
             return false;
