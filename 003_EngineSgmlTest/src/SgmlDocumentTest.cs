@@ -336,7 +336,6 @@ namespace Engine.Sgml.Test
         ///A test for Load (Document Sample 004)
         ///</summary>
         [TestMethod]
-        [Ignore("contradicts TreeNodeNavigator, which moves a stray block into a neighbour that takes it")]
         public void ReadHtmlExample004()
         {
             SgmlDocument target = LoadDocument("HTML Example 004.xml");
