@@ -57,10 +57,13 @@ namespace Engine
         }
 
         /// <summary>
-        /// Determines whether the node must occur at least once.
+        /// Determines whether the node must occur at least once. A model group without items, as
+        /// an EMPTY or RCDATA declaration has, demands nothing.
         /// </summary>
         public static Boolean MustPresent(this IModelGroupsNode node)
         {
+            if(node.IsModelGroups() && node.FirstItem == null)
+                return false;
             return (node.Occurrence & DElementOccurrence.Optional) == 0;
         }
 
