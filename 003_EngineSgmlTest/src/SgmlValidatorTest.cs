@@ -580,6 +580,17 @@ namespace Engine.Sgml.Test
     }
 
     [TestMethod()]
+    public void BuildEmptyTable()
+    {
+      // The table moved out of I into BODY is empty: its required content is built, and the EMPTY
+      // COL built on the way gets no content of its own.
+      SgmlDocument doc = new SgmlDocument();
+      doc.Load(new System.IO.StringReader("<i><table>"));
+      Assert.IsNotNull(doc.SelectElement("HTML/BODY/table/TBODY/TR"));
+      Assert.IsNull(doc.SelectElement("HTML/BODY/table/COL").FirstNode);
+    }
+
+    [TestMethod()]
     public void ReadTable0010()
     {
       SgmlDocument doc = new SgmlDocument();
