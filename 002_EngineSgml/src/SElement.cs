@@ -293,7 +293,8 @@ namespace Engine.Sgml
     }
 
     /// <summary>
-    /// Appends the node as the last child, taking it out of its current parent.
+    /// Appends the node as the last child, taking it out of its current parent. An element that
+    /// gets a child is no longer empty.
     /// </summary>
     public void Add(SElement element)
     {
@@ -301,10 +302,12 @@ namespace Engine.Sgml
       element.Detach();
       this.nodes.Add(element);
       element.Parent = this;
+      this.IsEmpty = false;
     }
 
     /// <summary>
-    /// Inserts the node as the first child, taking it out of its current parent.
+    /// Inserts the node as the first child, taking it out of its current parent. An element that
+    /// gets a child is no longer empty.
     /// </summary>
     public void AddFirst(SElement element)
     {
@@ -312,6 +315,7 @@ namespace Engine.Sgml
       element.Detach();
       this.nodes.Insert(element, 0);
       element.Parent = this;
+      this.IsEmpty = false;
     }
 
     /// <summary>

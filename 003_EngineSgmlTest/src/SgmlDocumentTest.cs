@@ -229,6 +229,21 @@ namespace Engine.Sgml.Test
         }
 
         /// <summary>
+        ///A test for ToXml when content is gathered into a root written as an empty tag
+        ///</summary>
+        [TestMethod]
+        public void ReadAsXmlRootWrittenEmpty()
+        {
+            SgmlDocument doc = new SgmlDocument();
+            doc.ValidatorBehavior.DtdDisabled = true;
+            doc.Load(new StringReader("<root/>text<p>"));
+
+            System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+            xml.LoadXml(doc.ToXml());
+            Assert.AreEqual(2, xml.DocumentElement.ChildNodes.Count);
+        }
+
+        /// <summary>
         ///A test for Save (Save Document to the Stream)
         ///</summary>
         [TestMethod]
