@@ -57,14 +57,29 @@ namespace Engine
         }
 
         /// <summary>
-        /// Determines whether the node must occur at least once. A model group without items, as
-        /// an EMPTY or RCDATA declaration has, demands nothing.
+        /// Determines whether the node must occur at least once. #PCDATA matches no characters too.
+        /// A model group demands something only when it cannot match nothing: a group without items
+        /// (EMPTY, RCDATA), a choice with an optional alternative, or a sequence or any-order group
+        /// of optional items only can.
         /// </summary>
         public static Boolean MustPresent(this IModelGroupsNode node)
         {
-            if(node.IsModelGroups() && node.FirstItem == null)
+            if((node.Occurrence & DElementOccurrence.Optional) != 0 || node.Name == DName.PCData)
                 return false;
-            return (node.Occurrence & DElementOccurrence.Optional) == 0;
+
+            DModelGroups group = node as DModelGroups;
+            if(group == null)
+                return true;
+            if(group.Count == 0)
+                return false;
+
+            Boolean choice = group.OrderType == DGroupOrderType.OnlyOne;
+            for(Int32 i = 0; i < group.Count; i++)
+            {
+                if(group[i].MustPresent() != choice)
+                    return !choice;
+            }
+            return choice;
         }
 
         /// <summary>

@@ -582,12 +582,32 @@ namespace Engine.Sgml.Test
     [TestMethod()]
     public void BuildEmptyTable()
     {
-      // The table moved out of I into BODY is empty: its required content is built, and the EMPTY
-      // COL built on the way gets no content of its own.
+      // The table moved out of I into BODY is empty: its required content is built, and nothing
+      // for the (COL*|COLGROUP*) choice, which demands nothing.
       SgmlDocument doc = new SgmlDocument();
       doc.Load(new System.IO.StringReader("<i><table>"));
       Assert.IsNotNull(doc.SelectElement("HTML/BODY/table/TBODY/TR"));
-      Assert.IsNull(doc.SelectElement("HTML/BODY/table/COL").FirstNode);
+      Assert.AreEqual(1, doc.SelectElement("HTML/BODY/table").Nodes.Count);
+    }
+
+    [TestMethod()]
+    public void KeepEmptyTextElementsEmpty()
+    {
+      // #PCDATA matches no characters too, so empty TITLE and OPTION get no text built.
+      SgmlDocument doc = new SgmlDocument();
+      doc.Load(new System.IO.StringReader("<title></title><select><option></option></select>"));
+      Assert.IsNull(doc.SelectElement("HTML/HEAD/title").FirstNode);
+      Assert.IsNull(doc.SelectElement("HTML/BODY/select/option").FirstNode);
+    }
+
+    [TestMethod()]
+    public void MergeTextBeforeTheFirstCapture()
+    {
+      // The text no sequence of the repeated choice takes is placed at the start of a match.
+      DtdSchema schema = DtdSchema.Load(ResolveSchemaUrl("x5uwdph5.3te.dtd"), "ELEMENT");
+      Engine.Sgml.SgmlDocument doc = new Engine.Sgml.SgmlDocument(schema);
+      doc.Load(new System.IO.StringReader("<ELEMENT><ELEMENT_2><ELEMENT_4></ELEMENT_4>x16<!-- c -->x18<!-- c -->"));
+      Assert.IsNotNull(doc.SelectElement("ELEMENT/ELEMENT_4"));
     }
 
     [TestMethod()]

@@ -30,8 +30,7 @@ namespace Engine.Sgml.Merging
 
                 if (index < 0)
                 {
-                    index = match.StartIndex;
-                    capture.Entity.Move(match, match.Ancestor, index);
+                    capture.Entity.Move(match, match.Ancestor, match.StartIndex);
                 }
                 else
                 {
