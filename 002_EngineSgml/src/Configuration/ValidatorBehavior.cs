@@ -23,12 +23,7 @@ namespace Engine.Sgml.Configuration
         public bool DtdDisabled
         {
             get { return dtdDisabled; }
-            set
-            {
-                if (dtdDisabled == value) return;
-                dtdDisabled = value;
-                OnChanged("DtdDisabled");
-            }
+            set { Change(ref dtdDisabled, value, "DtdDisabled"); }
         }
 
         /// <summary>
@@ -37,12 +32,7 @@ namespace Engine.Sgml.Configuration
         public bool PreserveWhitespace
         {
             get { return preserveWhitespace; }
-            set
-            {
-                if (preserveWhitespace == value) return;
-                preserveWhitespace = value;
-                OnChanged("PreserveWhitespace");
-            }
+            set { Change(ref preserveWhitespace, value, "PreserveWhitespace"); }
         }
 
         /// <summary>
@@ -51,12 +41,7 @@ namespace Engine.Sgml.Configuration
         public bool RemoveIllegalElements
         {
             get { return removeIllegalElements; }
-            set
-            {
-                if (removeIllegalElements == value) return;
-                removeIllegalElements = value;
-                OnChanged("RemoveIllegalElements");
-            }
+            set { Change(ref removeIllegalElements, value, "RemoveIllegalElements"); }
         }
 
         /// <summary>
@@ -65,12 +50,7 @@ namespace Engine.Sgml.Configuration
         public bool CaseSensitiveTags
         {
             get { return caseSensitiveTags; }
-            set
-            {
-                if (caseSensitiveTags == value) return;
-                caseSensitiveTags = value;
-                OnChanged("CaseSensitiveTags");
-            }
+            set { Change(ref caseSensitiveTags, value, "CaseSensitiveTags"); }
         }
 
         /// <summary>
@@ -79,12 +59,7 @@ namespace Engine.Sgml.Configuration
         public bool PreserveDuplicateAttributes
         {
             get { return preserveDuplicateAttributes; }
-            set
-            {
-                if (preserveDuplicateAttributes == value) return;
-                preserveDuplicateAttributes = value;
-                OnChanged("PreserveDuplicateAttributes");
-            }
+            set { Change(ref preserveDuplicateAttributes, value, "PreserveDuplicateAttributes"); }
         }
 
         /// <summary>
@@ -93,12 +68,7 @@ namespace Engine.Sgml.Configuration
         public bool IgnoreComments
         {
             get { return ignoreComments; }
-            set
-            {
-                if (ignoreComments == value) return;
-                ignoreComments = value;
-                OnChanged("IgnoreComments");
-            }
+            set { Change(ref ignoreComments, value, "IgnoreComments"); }
         }
 
         /// <summary>
@@ -111,8 +81,13 @@ namespace Engine.Sgml.Configuration
         /// </summary>
         internal event EventHandler<BehaviorChangedEventArgs> Changed;
 
-        private void OnChanged(string name)
+        /// <summary>
+        /// Stores a new value and raises Changed when it differs from the old one.
+        /// </summary>
+        private void Change(ref bool field, bool value, string name)
         {
+            if (field == value) return;
+            field = value;
             EventHandler<BehaviorChangedEventArgs> handler = Changed;
             if (handler != null)
                 handler(this, new BehaviorChangedEventArgs(name));

@@ -251,42 +251,26 @@ namespace Engine.Sgml.XPath
 
     public override bool MoveToFirstChild()
     {
-      if (this.attribute != null)
-        return false;
-
-      for (SElement node = this.element.FirstNode; node != null; node = node.NextNode)
-      {
-        if (IsExposed(node))
-        {
-          this.element = node;
-          return true;
-        }
-      }
-      return false;
+      return this.attribute == null && this.MoveToExposed(this.element.FirstNode, false);
     }
 
     public override bool MoveToNext()
     {
-      if (this.attribute != null)
-        return false;
-
-      for (SElement node = this.element.NextNode; node != null; node = node.NextNode)
-      {
-        if (IsExposed(node))
-        {
-          this.element = node;
-          return true;
-        }
-      }
-      return false;
+      return this.attribute == null && this.MoveToExposed(this.element.NextNode, false);
     }
 
     public override bool MoveToPrevious()
     {
-      if (this.attribute != null)
-        return false;
+      return this.attribute == null && this.MoveToExposed(this.element.PreviousNode, true);
+    }
 
-      for (SElement node = this.element.PreviousNode; node != null; node = node.PreviousNode)
+    /// <summary>
+    /// Moves to the first exposed node from the specified one on, going backward or forward
+    /// through the siblings.
+    /// </summary>
+    private bool MoveToExposed(SElement node, bool backward)
+    {
+      for (; node != null; node = backward ? node.PreviousNode : node.NextNode)
       {
         if (IsExposed(node))
         {
