@@ -611,6 +611,32 @@ namespace Engine.Sgml.Test
     }
 
     [TestMethod()]
+    public void KeepContentAfterAnEndTagOutside()
+    {
+      // An element closed by its own end tag takes nothing that is written after it.
+      string[,] cases = {
+        { "<h2>c</h2>d", "<HTML><BODY><h2>c</h2>d</BODY></HTML>" },
+        { "<div>a</div>b", "<HTML><BODY><div>a</div>b</BODY></HTML>" },
+        { "<title>x</title><b>bold</b> normal", "<HTML><HEAD><title>x</title></HEAD><BODY><b>bold</b> normal</BODY></HTML>" },
+        { "<p>a<p>b<h2>c</h2>d", "<HTML><BODY><p>a</p><p>b</p><h2>c</h2>d</BODY></HTML>" } };
+      for (int i = 0; i < cases.GetLength(0); i++)
+      {
+        SgmlDocument doc = new SgmlDocument();
+        doc.Load(new System.IO.StringReader(cases[i, 0]));
+        Assert.AreEqual(cases[i, 1], doc.ToString(true));
+      }
+    }
+
+    [TestMethod()]
+    public void KeepOneBodyAfterAStrayElementInHead()
+    {
+      // The P lifted out of HEAD stays under the root, so the BODY start tag is not nested in it.
+      SgmlDocument doc = new SgmlDocument();
+      doc.Load(new System.IO.StringReader("<HTML><HEAD><TITLE>t</TITLE><P>early para</HEAD><BODY>b</BODY></HTML>"));
+      Assert.AreEqual("<HTML><HEAD><TITLE>t</TITLE></HEAD><BODY>b<P>early para</P></BODY></HTML>", doc.ToString(true));
+    }
+
+    [TestMethod()]
     public void ReadTable0010()
     {
       SgmlDocument doc = new SgmlDocument();

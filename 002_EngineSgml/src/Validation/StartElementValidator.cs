@@ -62,10 +62,11 @@ namespace Engine.Sgml.Validation
                     // Перемещаем элемент в ранг родителя.
                     element.MoveToAncestor(ancestor);
                     // The element is already under ancestor when this tests it. The loop stops at
-                    // the first ancestor that accepts it, or at one whose end tag is required;
-                    // there the element stays even if it is invalid.
+                    // the first ancestor that accepts it, or at one whose end tag is required or
+                    // whose rule does not let the element close it (the root); there the element
+                    // stays even if it is invalid.
                     while (validationRules[ancestor].CanContain(element, ancestor) == false
-                        && ancestor.EndTagOptional())
+                        && ancestor.EndTagOptional() && validationRules[ancestor].CanClose(ancestor, element))
                     {
                         // Пока элемент не может позиционироваться в предке
                         // и тег конца предка может быть опущен, будем двигаться дальше.
