@@ -6,10 +6,9 @@ using Engine.Sgml.Validation.Rules;
 namespace Engine.Sgml.Allocation
 {
     /// <summary>
-    /// Allocates the blocks of an item: the in-blocks allocator leaves each block as written, then
-    /// the surround allocator wraps blocks in a wrapper the ancestor lacks, and the blocks left are
-    /// moved to the nearest place whose content model takes them. A block that is
-    /// left after that is reported and dropped from the item, staying where it is.
+    /// Allocates the blocks of an item: the surround allocator wraps blocks in a wrapper the ancestor
+    /// lacks, and the blocks left are moved to the nearest place whose content model takes them. A
+    /// block that is left after that is reported and dropped from the item, staying where it is.
     /// </summary>
     sealed class BlockAllocator : IBlockAllocator
     {
@@ -31,7 +30,6 @@ namespace Engine.Sgml.Allocation
             Guard.ArgumentNotNull(item, "item");
             Guard.ArgumentNotNull(context, "context");
 
-            context.GetBlockAllocator("InBlocksAllocator").Allocate(item, context);
             context.GetBlockAllocator("SurroundBlockAllocator").Allocate(item, context);
 
             var blocks = item.InconsistentBlocks;
