@@ -409,6 +409,28 @@ namespace Engine.Sgml
     }
 
     /// <summary>
+    /// Determines whether an inclusion of the element or of one of its ancestors admits the name in
+    /// the element's content, with no exclusion on the way keeping it out (ISO 8879, 11.2.5). A
+    /// declared content (EMPTY, CDATA, RCDATA) admits no inclusion.
+    /// </summary>
+    internal bool Includes(DName name)
+    {
+      if (this.ContentModelType() != DContentModelType.Default)
+        return false;
+      bool included = false;
+      for (SElement element = this; element != null; element = element.Parent)
+      {
+        if (element.declaration == null)
+          continue;
+        DContentModel model = element.declaration.ContentModel;
+        if (model.Exclusions != null && model.Exclusions.Contains(name))
+          return false;
+        included |= model.Inclusions.Contains(name);
+      }
+      return included;
+    }
+
+    /// <summary>
     /// Determines whether the node is an XML declaration, the processing instruction "xml".
     /// </summary>
     public bool IsXmlDeclaration()

@@ -165,11 +165,14 @@ namespace Engine.Sgml {
 			}
 
 			foreach (SAttribute attribute in doctype.Attributes) {
-				// The SYSTEM identifier is written only when there is no internal subset. Every
+				// The SYSTEM identifier is written only when it was given and there is no internal
+				// subset, with its keyword where no public identifier comes before it. Every
 				// other non-blank attribute becomes an uppercase keyword and a quoted value, so
 				// "public" with value x gives PUBLIC "x".
 				if (String.Equals(attribute.LocalName, "SYSTEM", SObject.NameComparisonType)) {
-					if (String.IsNullOrWhiteSpace(doctype.Value)) {
+					if (String.IsNullOrWhiteSpace(doctype.Value) && !String.IsNullOrEmpty(attribute.Value)) {
+						if (!doctype.Attributes.Contains("PUBLIC"))
+							writer.Write(" SYSTEM");
 						writer.Write(' ');
 						writer.Write('"');
 						writer.Write(attribute.Value);
@@ -289,8 +292,10 @@ namespace Engine.Sgml {
 		}
 
 		protected virtual void Dispose(bool disposing) {
-			// Closing the inner writer also closes a writer that was passed to the constructor.
-			writer.Close();
+			// Closing the inner writer also closes a writer that was passed to the constructor;
+			// the finalizer leaves it alone, since the writer may belong to the caller.
+			if (disposing)
+				writer.Close();
 		}
 
 		~SgmlTextWriter() {

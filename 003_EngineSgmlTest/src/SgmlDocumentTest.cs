@@ -244,6 +244,41 @@ namespace Engine.Sgml.Test
         }
 
         /// <summary>
+        ///A test for Save: the writer stays the caller's, even after a garbage collection
+        ///</summary>
+        [TestMethod]
+        public void SaveLeavesTheWriterOpen()
+        {
+            SgmlDocument doc = new SgmlDocument();
+            doc.Load(new StringReader("<p>x"));
+            StringWriter writer = new StringWriter();
+            doc.Save(writer);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            writer.Write("<!-- more -->");
+            Assert.AreEqual(doc.ToString() + "<!-- more -->", writer.ToString());
+        }
+
+        /// <summary>
+        ///A test for Save: the DOCTYPE is written as it was read
+        ///</summary>
+        [TestMethod]
+        public void SaveDoctypeAsRead()
+        {
+            String[] doctypes = {
+                "<!DOCTYPE html>",
+                "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01//EN\">",
+                "<!DOCTYPE shop SYSTEM \"shop.dtd\">",
+                "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\" \"http://www.w3.org/TR/html4/loose.dtd\">" };
+            foreach (String doctype in doctypes)
+            {
+                SgmlDocument doc = new SgmlDocument();
+                doc.Load(new StringReader(doctype + "<p>x"));
+                StringAssert.StartsWith(doc.ToString(true), doctype + "<HTML>");
+            }
+        }
+
+        /// <summary>
         ///A test for Save (Save Document to the Stream)
         ///</summary>
         [TestMethod]

@@ -619,6 +619,14 @@ namespace Engine.Sgml.Test
         { "<div>a</div>b", "<HTML><BODY><div>a</div>b</BODY></HTML>" },
         { "<title>x</title><b>bold</b> normal", "<HTML><HEAD><title>x</title></HEAD><BODY><b>bold</b> normal</BODY></HTML>" },
         { "<p>a<p>b<h2>c</h2>d", "<HTML><BODY><p>a</p><p>b</p><h2>c</h2>d</BODY></HTML>" } };
+      AssertRepaired(cases);
+    }
+
+    /// <summary>
+    /// Loads each first column with the built-in schema and compares the repair with the second.
+    /// </summary>
+    private static void AssertRepaired(string[,] cases)
+    {
       for (int i = 0; i < cases.GetLength(0); i++)
       {
         SgmlDocument doc = new SgmlDocument();
@@ -634,6 +642,40 @@ namespace Engine.Sgml.Test
       SgmlDocument doc = new SgmlDocument();
       doc.Load(new System.IO.StringReader("<HTML><HEAD><TITLE>t</TITLE><P>early para</HEAD><BODY>b</BODY></HTML>"));
       Assert.AreEqual("<HTML><HEAD><TITLE>t</TITLE></HEAD><BODY>b<P>early para</P></BODY></HTML>", doc.ToString(true));
+    }
+
+    [TestMethod()]
+    public void KeepInclusionsOfAnAncestor()
+    {
+      // BODY's +(INS|DEL) holds inside every element in it, but not in an EMPTY one, and not
+      // where an exclusion (TITLE's -(SCRIPT|...)) keeps the name out.
+      string head = "<html><head><title>t</title></head><body>";
+      string[,] cases = {
+        { head + "<p>Price: <del>10</del> 8</p></body></html>", head + "<p>Price: <del>10</del> 8</p></body></html>" },
+        { head + "<ul><li>a <ins>new</ins> b</ul></body></html>", head + "<ul><li>a <ins>new</ins> b</li></ul></body></html>" },
+        { head + "<p>a <b>b <del>c</del> d</b> e</p></body></html>", head + "<p>a <b>b <del>c</del> d</b> e</p></body></html>" },
+        { "<p>x<del>b</del>y", "<HTML><BODY><p>x</p><del>b</del>y</BODY></HTML>" },
+        { "<pre><br><p>a<ins>b</ins>", "<HTML><BODY><pre><br/></pre><p>a</p><ins>b</ins></BODY></HTML>" },
+        { "<html><head><title>a<script>x</script></title></head><body>b</body></html>",
+          "<html><head><title>a</title><script>x</script></head><body>b</body></html>" } };
+      AssertRepaired(cases);
+    }
+
+    [TestMethod()]
+    public void KeepContentWrittenWithoutBodyInOrder()
+    {
+      // A top-level element whose end tag may be omitted is closed by a start tag it cannot hold,
+      // and an undeclared element goes into BODY along with the elements around it.
+      string[,] cases = {
+        { "<p>a<div>x</div>b", "<HTML><BODY><p>a</p><div>x</div>b</BODY></HTML>" },
+        { "<h1>T</h1><p>a<div>x</div>b", "<HTML><BODY><h1>T</h1><p>a</p><div>x</div>b</BODY></HTML>" },
+        { "<p>a<table><tr><td>x</table>b", "<HTML><BODY><p>a</p><table><TBODY><tr><td>x</td></tr></TBODY></table>b</BODY></HTML>" },
+        { "<title>Two</title><p>dup<table><tr><td>x</table><blink>gone?</blink><p>last",
+          "<HTML><HEAD><title>Two</title></HEAD><BODY><p>dup</p><table><TBODY><tr><td>x</td></tr></TBODY></table><blink>gone?</blink><p>last</p></BODY></HTML>" },
+        { "<h1>x</h1><section><p>a</p></section><p>b", "<HTML><BODY><h1>x</h1><section><p>a</p></section><p>b</p></BODY></HTML>" },
+        { "<html><head><title>t</title></head><header>top</header><p>b</p></html>",
+          "<html><head><title>t</title></head><BODY><header>top</header><p>b</p></BODY></html>" } };
+      AssertRepaired(cases);
     }
 
     [TestMethod()]

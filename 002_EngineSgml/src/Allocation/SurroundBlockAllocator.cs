@@ -46,11 +46,12 @@ namespace Engine.Sgml.Allocation
                     continue;
 
                 // The wrapper takes only the elements its model accepts; each run of the others is
-                // left in a block of its own, to be surrounded or moved next.
+                // left in a block of its own, to be surrounded or moved next. An undeclared element
+                // goes along with the element before it.
                 InconsistentBlock rest = null;
                 for (int j = 0, k = i; j < block.Count; j++)
                 {
-                    if (!group.Declaration.ContentModel.Exists(block[j].DName))
+                    if (block[j].DefinedInScheme ? !group.Declaration.ContentModel.Exists(block[j].DName) : rest != null && rest.CanAddElement(block[j]))
                     {
                         if (rest == null || !rest.CanAddElement(block[j]))
                         {

@@ -71,7 +71,7 @@ namespace Engine.Sgml.Matching
                 {
                   if (ElementMatcher.Match(element, subModel))
                     match.Captures.Add(subModel, element);
-                  else if (contentModel.Inclusions.Contains(element.DName))
+                  else if (element.Parent.Includes(element.DName))
                     match.Captures.Add(InclusionNode.Instance, element);
                   else
                     break;

@@ -148,7 +148,7 @@ namespace Engine.Sgml.Matching
             }
 
             return element.DName != null &&
-                (object.ReferenceEquals(element.DName, InclusionNode.Instance.Name) || contentModel.Inclusions.Contains(element.DName));
+                (object.ReferenceEquals(element.DName, InclusionNode.Instance.Name) || element.Parent.Includes(element.DName));
         }
 
         /// <summary>

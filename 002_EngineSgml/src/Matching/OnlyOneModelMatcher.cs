@@ -61,7 +61,7 @@ namespace Engine.Sgml.Matching
                         if (ElementMatcher.Match(element, model))
                             match.Captures.Add(model, element);
 
-                        else if (contentModel.Inclusions.Contains(element.DName))
+                        else if (element.Parent.Includes(element.DName))
                             match.Captures.Add(InclusionNode.Instance, element);
 
                         else

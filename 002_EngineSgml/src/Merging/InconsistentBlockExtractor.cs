@@ -64,9 +64,23 @@ namespace Engine.Sgml.Merging
                 }
             }
 
-            if (block.Count != 0) blocks.Add(block);
+            AddBlock(block, blocks);
 
             return blocks;
+        }
+
+        // An undeclared element is accepted anywhere, so it is moved only along with the
+        // misplaced elements of its run, and a run of undeclared elements alone stays in place.
+        private static void AddBlock(InconsistentBlock block, List<InconsistentBlock> blocks)
+        {
+            for (int i = 0; i < block.Count; i++)
+            {
+                if (block[i].DefinedInScheme)
+                {
+                    blocks.Add(block);
+                    return;
+                }
+            }
         }
 
         // К предыдущему блоку добавляется очередной токен,
@@ -74,38 +88,25 @@ namespace Engine.Sgml.Merging
         // то формируется новый блок из очередного элемена и его родителя.
         private static void AddElement(SElement element, ref InconsistentBlock block, List<InconsistentBlock> blocks)
         {
-            // Недоопределенные элементы здесь игнорируются, в качестве допустимых.
-            if (element.DefinedInScheme)
+            if (block.CanAddElement(element))
             {
-                if (block.CanAddElement(element))
-                {
-                    // Избегаем добавления комментариев и 
-                    // построенных элементов в блок для приведения.
-                    if (element.NodeType != SgmlNodeType.Comment && element.IsCunstructedElement() == false)
-                        block.Add(element);
-                }
-                else if (block.Count > 0)
-                {
-                    // Завершаем формирование блока.
-                    blocks.Add(block);
-
-                    // Начинаем новый блок с родителем элемента.
-                    block = new InconsistentBlock(element.Parent);
-
-                    // При формировании блока, пытаемся поместить в него недопустимый
-                    // элемент, если он не является построенным.
-                    if (block.CanAddElement(element) && element.IsCunstructedElement() == false)
-                        block.Add(element);
-                }
+                // Избегаем добавления комментариев и 
+                // построенных элементов в блок для приведения.
+                if (element.NodeType != SgmlNodeType.Comment && element.IsCunstructedElement() == false)
+                    block.Add(element);
             }
             else if (block.Count > 0)
             {
-                // Если достигнут неопределенный токен, то считаем его ограничителем.
-                blocks.Add(block);
+                // Завершаем формирование блока.
+                AddBlock(block, blocks);
 
-                // Начинаем формирование нового блока для вывода ошибки несоответствия.
-                // Родителями становятся элементы с моделью.
+                // Начинаем новый блок с родителем элемента.
                 block = new InconsistentBlock(element.Parent);
+
+                // При формировании блока, пытаемся поместить в него недопустимый
+                // элемент, если он не является построенным.
+                if (block.CanAddElement(element) && element.IsCunstructedElement() == false)
+                    block.Add(element);
             }
         }
     }

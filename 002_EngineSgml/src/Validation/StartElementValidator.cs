@@ -54,7 +54,7 @@ namespace Engine.Sgml.Validation
             if (nodeAllowsContent == false)
             {
                 // Проверяем, средствами DTD-схемы, следующую ситуцию.
-                if (node.EndTagOptional() && node.Parent.NodeType != SgmlNodeType.Document)
+                if (node.EndTagOptional() && validationRules[node].CanClose(node, element))
                 {
                     // Текущий тег может быть закрыт (что не было показано в модели прямого родителя).
                     var ancestor = node.Parent;         // Будем пытать родительские узлы на подходящесть.

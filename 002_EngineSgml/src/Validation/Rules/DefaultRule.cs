@@ -136,9 +136,9 @@ namespace Engine.Sgml.Validation.Rules
                     ancestor.NodeType == SgmlNodeType.Document) return true;
                 return false;
             }
-            // Both operands are declared here, so the decision rests solely on the ancestor's
-            // content model listing the element's schema name.
-            return ancestor.Declaration.ContentModel.Exists(element.DName);
+            // Both operands are declared here, so the decision rests on the ancestor's content
+            // model listing the element's schema name, or on an inclusion of an ancestor.
+            return ancestor.Declaration.ContentModel.Exists(element.DName) || ancestor.Includes(element.DName);
         }
 
         /// <summary>
