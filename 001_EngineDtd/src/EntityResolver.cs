@@ -58,6 +58,7 @@ namespace Engine.Dtd
         public Boolean ResolveCharacterReference(EntityReader reader, out Char ch)
         {
             Int32 n = 0;
+            Int32 digits = 0;
 
             ch = reader.ReadChar();
             if(ch == 'x')
@@ -79,6 +80,7 @@ namespace Engine.Dtd
                     }
 
                     n = n * 16 + h;
+                    digits++;
                     if(n < 0 || n > 65535)
                         return false;
 
@@ -92,6 +94,7 @@ namespace Engine.Dtd
                     if(ch >= '0' && ch <= '9')
                     {
                         n = n * 10 + (ch - '0');
+                        digits++;
                         if(n < 0 || n > 65535)
                             return false;
                     }
@@ -105,6 +108,9 @@ namespace Engine.Dtd
             }
             if(ch == 0)
                 throw new DtdException(String.Format("Premature {0} parsing entity reference.", ch), reader.Context());
+
+            if(digits == 0)
+                return false;
 
             if(ch == ';')
                 reader.ReadChar();

@@ -241,7 +241,7 @@ namespace Engine.Sgml
 
         public void CopyTo(Array array, int index)
         {
-            Array.Copy(items, index, array, 0, this.Count);
+            Array.Copy(items, 0, array, index, this.Count);
         }
 
         public bool IsSynchronized

@@ -40,7 +40,8 @@ namespace Engine.Sgml
             var bufferPosition = 0;
 
             // Обнаруживаем кодировку по порядковой метке.
-            decoder = Detector.DetectDecoderFromOrderByteMarks(byteBuffer, ref bufferPosition, readBytesCount);
+            Encoding markEncoding;
+            decoder = Detector.DetectDecoderFromOrderByteMarks(byteBuffer, ref bufferPosition, readBytesCount, out markEncoding);
             // No byte order mark was found: bufferPosition is still 0, and the 4 bytes already
             // read stay at the head of byteBuffer.
             if (decoder == null)
@@ -49,7 +50,7 @@ namespace Engine.Sgml
                 decoder = Encoding.GetDecoder();
 
                 // Продолжаем заполнять байфер байтов.
-                readBytesCount += stream.Read(byteBuffer, 4, byteBuffer.Length - 4);
+                readBytesCount += stream.Read(byteBuffer, readBytesCount, byteBuffer.Length - readBytesCount);
 
                 // Декодируем буфер с учетом позиции.
                 DecodeBlock(ref position, ref readCharsCount, readBytesCount, bufferPosition);
@@ -103,7 +104,10 @@ namespace Engine.Sgml
                 DecodeBlock(ref this.position, ref this.readCharsCount, this.readBytesCount, bufferPosition);
             }
             else // Кодировка определена по порядковой маркеру или по байтам '<'.
+            {
+                Encoding = markEncoding;
                 DecodeBlock(ref position, ref readCharsCount, readBytesCount, bufferPosition); // Декодируем прочитанные данные.
+            }
 
             return Encoding;
         }
@@ -172,11 +176,11 @@ namespace Engine.Sgml
 
         /// <summary>
         /// Returns at most the chars left in the current block, never spanning two blocks. At end
-        /// of stream it returns -1 instead of the 0 that TextReader callers usually expect.
+        /// of stream it returns 0.
         /// </summary>
         public override int Read(char[] buffer, int start, int length)
         {
-            if (position == readCharsCount && ReadAndDecodeNextBlock() == 0) return EndOfFile; // Поток закончился.
+            if (position == readCharsCount && ReadAndDecodeNextBlock() == 0) return 0; // Поток закончился.
 
             if (position < readCharsCount) // Если в буфере символы есть, то возвращаем их.
             {
@@ -190,15 +194,20 @@ namespace Engine.Sgml
         }
 
         /// <summary>
-        /// Returns the number of bytes read, not chars; callers only test it against 0.
+        /// Returns the number of bytes read, not chars; callers only test it against 0. A block that
+        /// holds only part of a character is followed by the next one.
         /// </summary>
         private int ReadAndDecodeNextBlock()
         {
             // Считываем очередной блок и декодируем его.
-            readBytesCount = stream.Read(byteBuffer, 0, byteBuffer.Length);
-            if (readBytesCount == 0) return 0; // Блоки закончились.
+            do
+            {
+                readBytesCount = stream.Read(byteBuffer, 0, byteBuffer.Length);
+                if (readBytesCount == 0) return 0; // Блоки закончились.
 
-            DecodeBlock(ref position, ref readCharsCount, readBytesCount, 0);
+                DecodeBlock(ref position, ref readCharsCount, readBytesCount, 0);
+            }
+            while (readCharsCount == 0);
             return readBytesCount;
         }
 

@@ -165,12 +165,11 @@ namespace Engine.Sgml {
 			}
 
 			foreach (SAttribute attribute in doctype.Attributes) {
-				// The SYSTEM identifier is written only when it was given and there is no internal
-				// subset, with its keyword where no public identifier comes before it. Every
-				// other non-blank attribute becomes an uppercase keyword and a quoted value, so
-				// "public" with value x gives PUBLIC "x".
+				// The SYSTEM identifier is written only when it was given, with its keyword where no
+				// public identifier comes before it. Every other non-blank attribute becomes an
+				// uppercase keyword and a quoted value, so "public" with value x gives PUBLIC "x".
 				if (String.Equals(attribute.LocalName, "SYSTEM", SObject.NameComparisonType)) {
-					if (String.IsNullOrWhiteSpace(doctype.Value) && !String.IsNullOrEmpty(attribute.Value)) {
+					if (!String.IsNullOrEmpty(attribute.Value)) {
 						if (!doctype.Attributes.Contains("PUBLIC"))
 							writer.Write(" SYSTEM");
 						writer.Write(' ');

@@ -18,8 +18,8 @@ namespace Engine.Sgml
         private SObject node;
 
         /// <summary>
-        /// The attribute the reader is positioned on; null until an attribute move runs, and not
-        /// reset by element moves.
+        /// The attribute the reader was last positioned on; null until an attribute move runs, and
+        /// again after MoveToElement, but not reset by the other element moves.
         /// </summary>
         private SAttribute attribute;
 
@@ -66,10 +66,10 @@ namespace Engine.Sgml
         }
 
         /// <summary>When overridden in a derived class, gets the base URI of the current node.</summary>
-        /// <returns>Always null.</returns>
+        /// <returns>Always String.Empty: the nodes carry no base URI.</returns>
         public override string BaseURI
         {
-            get { return null; }
+            get { return string.Empty; }
         }
 
         public override void Close()
@@ -166,28 +166,35 @@ namespace Engine.Sgml
         /// <param name="name">The qualified name of the attribute.</param>
         public override bool MoveToAttribute(string name)
         {
-            // On a miss the field is set to null, so the next MoveToNextAttribute restarts from
-            // the first attribute; node and nodeType are left unchanged here.
-            attribute = element.Attributes[name];
-            return attribute != null;
+            // On a miss the reader stays where it is.
+            SAttribute found = element.Attributes[name];
+            if (object.ReferenceEquals(found, null))
+                return false;
+
+            attribute = found;
+            node = attribute;
+            nodeType = SgmlNodeType.Attribute;
+            attributeValueReaded = false;
+            return true;
         }
 
         /// <summary>
-        /// When overridden in a derived class, moves to the parent element of the current node.
+        /// When overridden in a derived class, moves to the element that contains the current attribute.
         /// </summary>
         /// <returns>
-        /// true if the current node has a parent (the reader moves to it);
+        /// true if the reader is positioned on an attribute (the reader moves to its element);
         /// otherwise, false (the position of the reader does not change).
         /// </returns>
         public override bool MoveToElement()
         {
             // From an attribute the parent is its owning element, and the reader returns to it.
-            // From an element this moves up to the parent element.
-            if (node.Parent == null)
+            // On any other node the reader stays.
+            if (nodeType != SgmlNodeType.Attribute)
                 return false;
 
             element = node.Parent;
             node = element;
+            attribute = null;
 
             nodeType = element.NodeType;
 
@@ -220,9 +227,9 @@ namespace Engine.Sgml
         /// <returns>true if there is a next attribute; false if there are no more attributes.</returns>
         public override bool MoveToNextAttribute()
         {
-            // A null cursor means no attribute has been visited yet, so the walk starts at the
-            // element's first attribute.
-            if (object.ReferenceEquals(attribute, null))
+            // A null cursor, or one left on another element, means no attribute of this element
+            // has been visited yet, so the walk starts at the element's first attribute.
+            if (object.ReferenceEquals(attribute, null) || attribute.Parent != element)
                 attribute = element.FirstAttribute;
             else
                 attribute = attribute.NextAttribute;

@@ -91,7 +91,7 @@ namespace Engine.Sgml.Test
             // Walks result pages until no next-page link is found. The loop has no page limit.
             while (true)
             {
-                IEnumerable<SElement> result = document.SelectElements("html/body//p/a");
+                IEnumerable<SElement> result = document.SelectElements("html/body//p/a[@href]");
 
                 foreach (SElement aElement in result)
                 {

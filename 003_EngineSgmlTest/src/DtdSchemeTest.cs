@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using Engine;
@@ -252,6 +253,43 @@ namespace Engine.Sgml.Test
 			{
 				StringAssert.StartsWith(e.Context, "Ln 1 Col 21");
 			}
+		}
+
+		[TestMethod]
+		public void LoadEntityDeclarations()
+		{
+			// A top-level reference to a parameter entity with a quoted literal reads its declarations.
+			DtdSchema schema = DtdSchema.Load(new StringReader("<!ENTITY % decl \"<!ELEMENT A - - (#PCDATA)>\"> %decl;"), null, "A");
+			Assert.IsNotNull(schema.GetElementDeclaration("A"));
+
+			// The data of an entity with a notation is not read as text.
+			schema = DtdSchema.Load(new StringReader("<!NOTATION gif SYSTEM \"gif\"><!ENTITY logo SYSTEM \"logo.gif\" NDATA gif><!ELEMENT A - - (#PCDATA)>"), null, "A");
+			DEntity entity;
+			Assert.IsTrue(schema.TryGetEntity("logo", out entity));
+			Assert.AreEqual("gif", ((DExternalEntity)entity).Notation);
+		}
+
+		[TestMethod]
+		public void MoveModelGroupItems()
+		{
+			DNameCollection names = new DNameCollection();
+			DModelGroups model = new DModelGroups(DGroupOrderType.Sequence, DElementOccurrence.OnlyOnce);
+			DModelGroups group = new DModelGroups(DGroupOrderType.OnlyOne, DElementOccurrence.OnlyOnce);
+			DElement a = new DElement(names.Add("a"));
+			group.Add(new DElement(names.Add("x")));
+			group.Add(new DElement(names.Add("y")));
+			model.Add(a);
+			model.Add(group);
+			model.Add(new DElement(names.Add("b")));
+
+			// A nested group enumerates its own elements only.
+			Assert.AreEqual("x y", String.Join(" ", group.Select(e => e.Name.ToString())));
+
+			// An element or a group added again to its own collection moves to the end.
+			model.Add(a);
+			Assert.AreEqual("x y b a", String.Join(" ", model.Select(e => e.Name.ToString())));
+			model.Add(group);
+			Assert.AreEqual("b a x y", String.Join(" ", model.Select(e => e.Name.ToString())));
 		}
 
 		[TestMethod]

@@ -269,6 +269,8 @@ namespace Engine.Sgml.Test
                 "<!DOCTYPE html>",
                 "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01//EN\">",
                 "<!DOCTYPE shop SYSTEM \"shop.dtd\">",
+                "<!DOCTYPE shop SYSTEM \"C:\\dtd\\shop.dtd\">",
+                "<!DOCTYPE shop SYSTEM \"shop.dtd\" [ <!ENTITY x \"y\"> ]>",
                 "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.01 Transitional//EN\" \"http://www.w3.org/TR/html4/loose.dtd\">" };
             foreach (String doctype in doctypes)
             {
@@ -276,6 +278,82 @@ namespace Engine.Sgml.Test
                 doc.Load(new StringReader(doctype + "<p>x"));
                 StringAssert.StartsWith(doc.ToString(true), doctype + "<HTML>");
             }
+
+            // A DOCTYPE after a comment is moved to the front, not dropped.
+            SgmlDocument commented = new SgmlDocument();
+            commented.Load(new StringReader("<!-- c --><!DOCTYPE html><p>x"));
+            StringAssert.StartsWith(commented.ToString(true), "<!DOCTYPE html><HTML>");
+        }
+
+        /// <summary>
+        ///A test for CreateReader: moves between an element and its attributes
+        ///</summary>
+        [TestMethod]
+        public void ReadAsXmlMovesToAttributes()
+        {
+            SgmlDocument doc = new SgmlDocument();
+            doc.Load(new StringReader("<p id=a title=t>x<p class=c>y"));
+            System.Xml.XmlReader reader = doc.CreateReader();
+            while (reader.Read() && reader.Name != "p") { }
+
+            Assert.IsTrue(reader.MoveToAttribute("title"));
+            Assert.AreEqual("title", reader.Name);
+            Assert.AreEqual("t", reader.Value);
+            Assert.IsTrue(reader.MoveToElement());
+            Assert.IsFalse(reader.MoveToElement());
+            Assert.AreEqual("p", reader.Name);
+
+            // On the next element the walk starts at its own first attribute.
+            reader.MoveToAttribute("id");
+            while (reader.Read() && reader.NodeType != System.Xml.XmlNodeType.Element) { }
+            Assert.IsTrue(reader.MoveToNextAttribute());
+            Assert.AreEqual("class", reader.Name);
+
+            // A DOCTYPE with an internal subset is read into an XmlDocument.
+            doc.Load(new StringReader("<!DOCTYPE html [ <!ENTITY x \"y\"> ]><p>x"));
+            System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+            xml.Load(doc.CreateReader());
+            Assert.AreEqual("html", xml.DocumentType.Name);
+        }
+
+        /// <summary>
+        ///A test for Load (Stream) in the Unicode encodings, with and without a byte order mark
+        ///</summary>
+        [TestMethod]
+        public void LoadDocumentInUnicodeEncodings()
+        {
+            String text = "<p title=\"ü\">x</p>";
+            SgmlDocument doc = new SgmlDocument();
+            doc.Load(new StringReader(text));
+            String expected = doc.ToString(true);
+
+            Encoding[] encodings = { Encoding.Unicode, Encoding.BigEndianUnicode, new UTF32Encoding(false, true), new UTF32Encoding(true, true) };
+            foreach (Encoding encoding in encodings)
+            {
+                foreach (Boolean mark in new[] { true, false })
+                {
+                    byte[] bytes = encoding.GetBytes(text);
+                    if (mark)
+                        bytes = encoding.GetPreamble().Concat(bytes).ToArray();
+                    doc.Load(new MemoryStream(bytes));
+                    Assert.AreEqual(expected, doc.ToString(true), encoding.WebName);
+                    Assert.AreEqual(encoding.CodePage, doc.Encoding.CodePage, encoding.WebName);
+                }
+            }
+        }
+
+        /// <summary>
+        ///A test for copying the nodes of an element into an array from an index
+        ///</summary>
+        [TestMethod]
+        public void CopyNodesToArray()
+        {
+            SgmlDocument doc = new SgmlDocument();
+            doc.Load(new StringReader("<p>x"));
+            SElement[] nodes = new SElement[doc.Root.Nodes.Count + 1];
+            ((System.Collections.ICollection)doc.Root.Nodes).CopyTo(nodes, 1);
+            Assert.IsNull(nodes[0]);
+            Assert.AreSame(doc.Root.FirstNode, nodes[1]);
         }
 
         /// <summary>

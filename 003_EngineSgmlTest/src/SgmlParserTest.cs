@@ -306,6 +306,13 @@ namespace Engine.Sgml.Test
       Assert.IsTrue(element.NodeType == SgmlNodeType.Element);
       Assert.IsNotNull(element.Attribute("attr"));
       Assert.AreEqual<string>("/path/pat\"h/p\"ath/a", (string)element.Attribute("attr"));
+      document.Root.RemoveElements();
+      // A tab or a line break ends an unquoted value as a space does.
+      stream = CreateStream("<tag attr=left\tclass=x\nid=y>");
+      parser.Parse(stream);
+      element = root.LastNode;
+      Assert.AreEqual<string>("left", (string)element.Attribute("attr"));
+      Assert.AreEqual(3, element.Attributes.Count);
 
       #endregion
 

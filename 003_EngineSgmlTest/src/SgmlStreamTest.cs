@@ -59,6 +59,15 @@ namespace Engine.Sgml.Test {
         }
 
         [TestMethod]
+        public void ReadBlockAtEndOfStream() {
+            SgmlStream stream = new SgmlStream(new MemoryStream(Encoding.UTF8.GetBytes("ab")), Encoding.UTF8, 16384);
+            char[] buffer = new char[4];
+            Assert.AreEqual(2, stream.Read(buffer, 0, 4));
+            // A TextReader gives 0 at the end of its text.
+            Assert.AreEqual(0, stream.Read(buffer, 0, 4));
+        }
+
+        [TestMethod]
         public void CreateMementoTest() {
             // The stream holds the 98 bytes 1..98. Read() results are appended as numbers, so each
             // byte shows up as its decimal text.

@@ -16,5 +16,10 @@ namespace Engine.Dtd.Schema
         /// Gets the system identifier of the entity.
         /// </summary>
         public String System { get; internal set; }
+
+        /// <summary>
+        /// Gets the notation of the data of the entity; null for an entity of SGML text.
+        /// </summary>
+        public String Notation { get; internal set; }
     }
 }

@@ -83,15 +83,17 @@ namespace Engine.Dtd.Schema
                 throw new ArgumentOutOfRangeException("index", "The value must be more than or equal zero and less than count of elements.");
 
             // The checks above run before the group is detached, so a rejected call leaves it in
-            // its old parent.
+            // its old parent. A group moved within this collection leaves a gap before the index.
             if (group.parent != null)
+            {
+                if (group.parent == this && group.orderIndex < index)
+                    index--;
                 group.parent.Remove(group);
+            }
 
-            // The order index records the child count before insertion, not the insertion
-            // position.
-            group.orderIndex = elements.Count;
             group.parent = this;
             elements.Insert(index, group);
+            SetOrderIndexes(index);
         }
 
         /// <summary>
@@ -119,11 +121,28 @@ namespace Engine.Dtd.Schema
                 throw new ArgumentOutOfRangeException("index", "The value must be more than or equal zero and less than count of elements.");
 
             // The index check runs first, so an out-of-range index leaves the element attached
-            // where it was.
+            // where it was. An element moved within this collection leaves a gap before the index.
+            if (element.Parent == this && element.OrderIndex < index)
+                index--;
             element.Remove();
-            element.SetOrderIndex(elements.Count);
             element.SetParent(this);
             elements.Insert(index, element);
+            SetOrderIndexes(index);
+        }
+
+        /// <summary>
+        /// Sets the order index of each item from the specified position to its position.
+        /// </summary>
+        private void SetOrderIndexes(int start)
+        {
+            for (int i = start; i < elements.Count; i++)
+            {
+                DModelGroups group = elements[i] as DModelGroups;
+                if (group != null)
+                    group.orderIndex = i;
+                else
+                    ((DElement)elements[i]).SetOrderIndex(i);
+            }
         }
 
         /// <summary>
@@ -151,11 +170,12 @@ namespace Engine.Dtd.Schema
         public bool Remove(IModelGroupsElement item)
         {
             // Removes only the first reference match among direct children. The removed item's
-            // parent and order index are not changed here.
+            // parent and order index are not changed here; the items after it move up.
             for (int i = 0; i < Count; i++)
                 if (ReferenceEquals(elements[i], item))
                 {
                     elements.RemoveAt(i);
+                    SetOrderIndexes(i);
                     return true;
                 }
             return false;
@@ -455,15 +475,16 @@ namespace Engine.Dtd.Schema
 
                 IModelGroupsNode next = current.FirstItem;
 
-                if (next == null)
+                // The root's own siblings are outside the walk.
+                if (next == null && current != root)
                     next = current.NextItem();
 
                 if (next == null)
                 {
                     IModelGroupsNode parent = current.Parent;
                     // Climbs out of finished groups one level at a time, looking for the next
-                    // sibling. The climb stops at the root's own parent.
-                    while (parent != root.parent)
+                    // sibling. The climb stops at the root, or at once on an empty root.
+                    while (parent != root && parent != root.parent)
                     {
                         next = parent.NextItem();
                         if (next == null)
@@ -491,13 +512,7 @@ namespace Engine.Dtd.Schema
 
             public void Reset()
             {
-                if (current.Parent == null)
-                    return;
-
-                while (current.Parent != root)
-                {
-                    current = current.Parent;
-                }
+                current = root;
             }
         }
     }

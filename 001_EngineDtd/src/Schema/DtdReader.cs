@@ -60,7 +60,8 @@ namespace Engine.Dtd.Schema
                         DEntity parameter;
                         if(!this.ParameterEntities.TryGetValue(name, out parameter))
                             throw new DtdException(String.Format("Reference to undefined parameter entity '{0}' was not found.", name), this.entityReader.Context());
-                        EntityManager.PushEntity(this.entityReader, this.ResolveEntity((DExternalEntity)parameter));
+                        DExternalEntity external = parameter as DExternalEntity;
+                        EntityManager.PushEntity(this.entityReader, external == null ? new Entity(parameter.Name, parameter.Literal) : this.ResolveEntity(external));
                         this.ReadState = DtdReaderState.ReadStartEntity;
                         break;
                     case '-':
@@ -313,11 +314,15 @@ namespace Engine.Dtd.Schema
             {
                 DExternalEntity externalEntity = this.ReadExternalEntity(name, token);
 
-                EntityManager.PushEntity(this.entityReader, this.ResolveEntity(externalEntity));
+                // The data of an entity with a notation is not SGML text, so it is not read.
+                if(externalEntity.Notation == null)
+                {
+                    EntityManager.PushEntity(this.entityReader, this.ResolveEntity(externalEntity));
 
-                externalEntity.Literal = this.entityReader.ReadToEnd();
+                    externalEntity.Literal = this.entityReader.ReadToEnd();
 
-                EntityManager.PopEntity(this.entityReader);
+                    EntityManager.PopEntity(this.entityReader);
+                }
 
                 return externalEntity;
             }
@@ -387,6 +392,14 @@ namespace Engine.Dtd.Schema
             if(quote == '"' || quote == '\'')
             {
                 entity.System = this.entityReader.ReadLiteral(quote);
+                quote = this.entityReader.SkipWhitespace();
+            }
+            if(Char.IsLetter(quote))
+            {
+                // NDATA, CDATA or SDATA and the notation of the data.
+                this.entityReader.ReadNameToken();
+                this.entityReader.SkipWhitespace();
+                entity.Notation = this.entityReader.ReadNameToken();
                 quote = this.entityReader.SkipWhitespace();
             }
             if(quote != '>')

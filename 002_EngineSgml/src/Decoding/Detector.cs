@@ -369,10 +369,11 @@ namespace Engine.Sgml.Decoding
         /// <summary>
         /// Reads a byte order mark, or the encoded bytes of a leading '&lt;', at buffer[index] and
         /// advances index past a matched mark. Returns null when fewer than four bytes remain or
-        /// nothing matches, with index unchanged.
+        /// nothing matches, with index unchanged and a null encoding.
         /// </summary>
-        public static Decoder DetectDecoderFromOrderByteMarks(byte[] buffer, ref int index, int length)
+        public static Decoder DetectDecoderFromOrderByteMarks(byte[] buffer, ref int index, int length, out Encoding encoding)
         {
+            encoding = null;
             // Check if have enough byte to determine its encoding.
             if (4 <= length - index)
             {
@@ -387,19 +388,23 @@ namespace Engine.Sgml.Decoding
                         {
                             // UCS-4 BigEndianEncoding
                             index += 4;
+                            encoding = new UTF32Encoding(true, false);
                             return new Ucs4DecoderBigEngian();
                         }
                     // 0x0000003C is '<' as four bytes with its value byte last; it has no byte
                     // order mark to skip, so the '<' stays to be decoded.
                     case 0x0000003C:
+                        encoding = new UTF32Encoding(true, false);
                         return new Ucs4DecoderBigEngian();
                     case 0xFFFE0000:
                         {
                             // UCS-4 LittleEndianEncoding
                             index += 4;
+                            encoding = new UTF32Encoding(false, false);
                             return new Ucs4DecoderLittleEndian();
                         }
                     case 0x3C000000:
+                        encoding = new UTF32Encoding(false, false);
                         return new Ucs4DecoderLittleEndian();
                 }
 
@@ -412,7 +417,7 @@ namespace Engine.Sgml.Decoding
                     // Only the three mark bytes are skipped, so the fourth byte is decoded as
                     // content.
                     index += 3;
-                    return Encoding.UTF8.GetDecoder();
+                    return (encoding = Encoding.UTF8).GetDecoder();
                 }
 
                 // Get the first two bytes.
@@ -429,21 +434,21 @@ namespace Engine.Sgml.Decoding
                             index += 2;
 
                             // UTF-16/UCS-2, big-endian
-                            return Encoding.BigEndianUnicode.GetDecoder();
+                            return (encoding = Encoding.BigEndianUnicode).GetDecoder();
                         }
                     // 0x003C is '<' in UTF-16 big-endian; without a mark nothing is skipped.
                     case 0x0000003C:
-                        return Encoding.BigEndianUnicode.GetDecoder();
+                        return (encoding = Encoding.BigEndianUnicode).GetDecoder();
                     case 0x0000FFFE:
                         {
                             index += 2;
 
                             // Little-endian UTF-16 with no byte order mark emitted, matching FF FE
                             // or '<' as 3C 00.
-                            return new UnicodeEncoding(false, false).GetDecoder();
+                            return (encoding = new UnicodeEncoding(false, false)).GetDecoder();
                         }
                     case 0x00003C00:
-                        return new UnicodeEncoding(false, false).GetDecoder();
+                        return (encoding = new UnicodeEncoding(false, false)).GetDecoder();
                 }
             }
 

@@ -125,9 +125,9 @@ namespace Engine.Sgml.Matching
               {
                 Debug.Assert(captures[inner].EndIndex < captures[outer].StartIndex,
                       ErrorMessage);
-                // Continue from the successful capture just found; outer++ here plus the loop
-                // increment keeps inner one step behind outer.
-                inner = outer++;
+                // Continue from the successful capture just found: the loop increment makes it
+                // inner, with outer one step after it.
+                inner = outer - 1;
                 break;
               }
             }

@@ -203,7 +203,7 @@ namespace Engine.Sgml.Merging
 						// Descends into a nested match. On success, container names the match that
 						// holds the hit.
 						int index = FindCaptureIndex(innerMatch, innerMatch.Captures.Count - 1, model, out container);
-						if (index > 0) return index;
+						if (index >= 0) return index;
 					}
 				}
 			}

@@ -169,7 +169,7 @@ namespace Engine.Sgml.Parser
     #region Read value without quatation mark
 
     /// <summary>
-    /// Unquoted values end at a space, '&gt;', "&lt;/" or end of stream; "/&gt;" keeps the '/' in
+    /// Unquoted values end at white space, '&gt;', "&lt;/" or end of stream; "/&gt;" keeps the '/' in
     /// the value but does not consume it.
     /// </summary>
     string ReadAttributeValueWithoutQuotationMark(SgmlStreamReader stream, Context context)
@@ -185,6 +185,9 @@ namespace Engine.Sgml.Parser
             break;
 
           case ' ':
+          case '\t':
+          case '\r':
+          case '\n':
             return builder.ToString();
 
           case '/':

@@ -82,7 +82,11 @@ namespace Engine.Sgml.Parser
                             {
                                 var attribute = element.Attributes.Push();
                                 attribute.Reset(token.ToUpperInvariant());
-                                attribute.Value = ReadDoctypePublicLiteral(reader, reenter);
+                                // A system identifier may hold any character, a public one only
+                                // the public ID characters.
+                                attribute.Value = string.Equals(token, "SYSTEM", SObject.NameComparisonType)
+                                    ? ReadLiteral(reader, reenter, context.EntityResolver)
+                                    : ReadDoctypePublicLiteral(reader, reenter);
                                 attribute.NodeType = SgmlNodeType.Attribute;
                                 attribute.Parent = element;
 

@@ -34,9 +34,8 @@ namespace Engine.Sgml.Parser
             get { return this.position; }
             set
             {
-                // Only indexes of existing characters are accepted, so the end position Read
-                // reaches cannot be set back, and with an empty buffer every assignment throws.
-                if (value < 0 || stringBuilder.Length <= value)
+                // Indexes of existing characters and the end position Read reaches are accepted.
+                if (value < 0 || stringBuilder.Length < value)
                     throw new ArgumentOutOfRangeException();
                 this.position = value;
             }

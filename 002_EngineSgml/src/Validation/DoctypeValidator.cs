@@ -26,7 +26,7 @@ namespace Engine.Sgml.Validation
                 {
                     // The document already has a declaration at position 0 or 1, so this one is
                     // removed.
-                    if (HasDoctypeElement(node))
+                    if (HasDoctypeElement(node, element))
                         node.Nodes.Pop();
                     else
                     {
@@ -44,7 +44,7 @@ namespace Engine.Sgml.Validation
 
                 // A declaration found inside an element is popped if one already exists; otherwise
                 // it is moved to the top of the document.
-                if (HasDoctypeElement(root))
+                if (HasDoctypeElement(root, element))
                     node.Nodes.Pop();
                 else if (document.DocumentType == SgmlDocumentType.Xml && root.FirstNode.IsXmlDeclaration())
                     root.FirstNode.AddAfterSelf(element);
@@ -62,14 +62,14 @@ namespace Engine.Sgml.Validation
 
         /// <summary>
         /// Only the first two positions are checked, because those are the only places a valid
-        /// declaration can sit.
+        /// declaration can sit. The declaration being placed does not count.
         /// </summary>
-        private static bool HasDoctypeElement(SElement element)
+        private static bool HasDoctypeElement(SElement element, SElement doctype)
         {
             if (IsDoctypeElement(element.Nodes.GetOrDefault(0)))
                 return true;
 
-            if (IsDoctypeElement(element.Nodes.GetOrDefault(1)))
+            if (element.Nodes.GetOrDefault(1) != doctype && IsDoctypeElement(element.Nodes.GetOrDefault(1)))
                 return true;
 
             return false;
