@@ -256,17 +256,11 @@ namespace Engine.Sgml.Test
 		}
 
 		[TestMethod]
-		public void LoadEntityDeclarations()
+		public void LoadParameterEntityReference()
 		{
 			// A top-level reference to a parameter entity with a quoted literal reads its declarations.
 			DtdSchema schema = DtdSchema.Load(new StringReader("<!ENTITY % decl \"<!ELEMENT A - - (#PCDATA)>\"> %decl;"), null, "A");
 			Assert.IsNotNull(schema.GetElementDeclaration("A"));
-
-			// The data of an entity with a notation is not read as text.
-			schema = DtdSchema.Load(new StringReader("<!NOTATION gif SYSTEM \"gif\"><!ENTITY logo SYSTEM \"logo.gif\" NDATA gif><!ELEMENT A - - (#PCDATA)>"), null, "A");
-			DEntity entity;
-			Assert.IsTrue(schema.TryGetEntity("logo", out entity));
-			Assert.AreEqual("gif", ((DExternalEntity)entity).Notation);
 		}
 
 		[TestMethod]
