@@ -116,14 +116,14 @@ namespace Engine.Dtd
                 reader.ReadChar();
 
             if(n >= 0x80 & n <= 0x9f)
-                ch = Convert.ToChar(ControlCarachtersMap[n - 0x80]);
+                ch = Convert.ToChar(ControlCharactersMap[n - 0x80]);
             else
                ch = Convert.ToChar(n);
 
             return true;
         }
 
-        private static Int32[] ControlCarachtersMap =
+        private static Int32[] ControlCharactersMap =
         {
             0x20AC,
             0x81,

@@ -122,7 +122,7 @@ namespace Engine.Sgml.Test
     ///A test for CaseSensitiveTags
     ///</summary>
     [TestMethod()]
-    public void CaseSensitiveTagsIsTure()
+    public void CaseSensitiveTagsIsTrue()
     {
       SgmlDocument document = new SgmlDocument();
       #region SGML Behavior

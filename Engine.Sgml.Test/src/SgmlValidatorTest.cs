@@ -187,7 +187,7 @@ namespace Engine.Sgml.Test
       }
 
     [TestMethod()]
-    public void ReadTegs()
+    public void ReadTags()
     {
       SgmlDocument hdoc = new SgmlDocument();
       // With the DTD disabled, elements are kept in source order without content-model repair, so
@@ -216,7 +216,7 @@ namespace Engine.Sgml.Test
     }
 
     [TestMethod()]
-    public void ReadBudAttribute()
+    public void ReadBadAttribute()
     {
       SgmlDocument sgml = new SgmlDocument();
       sgml.ValidatorBehavior.DtdDisabled = true;

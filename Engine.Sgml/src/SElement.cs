@@ -72,7 +72,7 @@ namespace Engine.Sgml
 
     /// <summary>
     /// Gets or sets the declaration of the element in the DTD. Assigning it marks the element as
-    /// constructed (see <see cref="IsCunstructedElement"/>).
+    /// constructed (see <see cref="IsConstructedElement"/>).
     /// </summary>
     public DElementDeclaration Declaration
     {
@@ -443,7 +443,7 @@ namespace Engine.Sgml
     /// Determines whether the element was built by the validator (ElementAssembler,
     /// AllocationHelper, RootElementValidator) rather than read from the source.
     /// </summary>
-    public bool IsCunstructedElement()
+    public bool IsConstructedElement()
     {
       return this.constructed;
     }

@@ -41,7 +41,7 @@ namespace Engine.Sgml
 
             // Обнаруживаем кодировку по порядковой метке.
             Encoding markEncoding;
-            decoder = Detector.DetectDecoderFromOrderByteMarks(byteBuffer, ref bufferPosition, readBytesCount, out markEncoding);
+            decoder = Detector.DetectDecoderFromByteOrderMarks(byteBuffer, ref bufferPosition, readBytesCount, out markEncoding);
             // No byte order mark was found: bufferPosition is still 0, and the 4 bytes already
             // read stay at the head of byteBuffer.
             if (decoder == null)

@@ -371,7 +371,7 @@ namespace Engine.Sgml.Decoding
         /// advances index past a matched mark. Returns null when fewer than four bytes remain or
         /// nothing matches, with index unchanged and a null encoding.
         /// </summary>
-        public static Decoder DetectDecoderFromOrderByteMarks(byte[] buffer, ref int index, int length, out Encoding encoding)
+        public static Decoder DetectDecoderFromByteOrderMarks(byte[] buffer, ref int index, int length, out Encoding encoding)
         {
             encoding = null;
             // Check if have enough byte to determine its encoding.
@@ -389,13 +389,13 @@ namespace Engine.Sgml.Decoding
                             // UCS-4 BigEndianEncoding
                             index += 4;
                             encoding = new UTF32Encoding(true, false);
-                            return new Ucs4DecoderBigEngian();
+                            return new Ucs4DecoderBigEndian();
                         }
                     // 0x0000003C is '<' as four bytes with its value byte last; it has no byte
                     // order mark to skip, so the '<' stays to be decoded.
                     case 0x0000003C:
                         encoding = new UTF32Encoding(true, false);
-                        return new Ucs4DecoderBigEngian();
+                        return new Ucs4DecoderBigEndian();
                     case 0xFFFE0000:
                         {
                             // UCS-4 LittleEndianEncoding

@@ -92,7 +92,7 @@ namespace Engine.Sgml.Merging
             {
                 // Избегаем добавления комментариев и 
                 // построенных элементов в блок для приведения.
-                if (element.NodeType != SgmlNodeType.Comment && element.IsCunstructedElement() == false)
+                if (element.NodeType != SgmlNodeType.Comment && element.IsConstructedElement() == false)
                     block.Add(element);
             }
             else if (block.Count > 0)
@@ -105,7 +105,7 @@ namespace Engine.Sgml.Merging
 
                 // При формировании блока, пытаемся поместить в него недопустимый
                 // элемент, если он не является построенным.
-                if (block.CanAddElement(element) && element.IsCunstructedElement() == false)
+                if (block.CanAddElement(element) && element.IsConstructedElement() == false)
                     block.Add(element);
             }
         }

@@ -65,7 +65,7 @@ namespace Engine.Sgml.Validation {
         root.Parent = top;
         root.LineNumber = 0;
         root.LinePosition = 0;
-        document.TraceSource.TraceConstractedElement(root, top);
+        document.TraceSource.TraceConstructedElement(root, top);
       }
       else {
         root = top.Nodes.Push();

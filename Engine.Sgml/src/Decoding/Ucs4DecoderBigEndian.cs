@@ -5,7 +5,7 @@ namespace Engine.Sgml.Decoding
     /// <summary>
     /// Decodes UCS-4 (UTF-32) bytes with the most significant byte first.
     /// </summary>
-    sealed class Ucs4DecoderBigEngian : Decoder
+    sealed class Ucs4DecoderBigEndian : Decoder
     {
         // Keeps the bytes of a character split between two blocks.
         Decoder decoder = new UTF32Encoding(true, false).GetDecoder();

@@ -6,7 +6,7 @@ namespace Engine.Sgml
     using System.Diagnostics.CodeAnalysis;
 
     [DebuggerNonUserCode]
-    internal static class TraceSourceExtention
+    internal static class TraceSourceExtension
     {
         public static void TraceError(this TraceSource ts, string message, params object[] args)
         {
@@ -94,7 +94,7 @@ namespace Engine.Sgml
             ts.TraceInformation("Build '{0}' element in '{1}' ({2}) in position {3}.", element.Name, ancestor.Name, ancestor.Context(), position.ToString());
         }
 
-        public static void TraceConstractedElement(this TraceSource ts, SElement element, SElement parent)
+        public static void TraceConstructedElement(this TraceSource ts, SElement element, SElement parent)
         {
             Debug.Assert(ts != null);
 
