@@ -1927,9 +1927,9 @@ namespace Engine.Sgml.Test
     /// DTD is read with the given document element name. The test asserts that the first child of
     /// the root fully and validly matches its content model.
     /// </summary>
-    public void ReadDocumentBasedOnSchema(string fileName, string schemaName)
+    public void ReadDocumentBasedOnSchema(string fileName, string rootName)
     {
-      DtdSchema schema = DtdSchema.Load(ResolveSchemaUrl(string.Format("{0}.dtd", fileName)), schemaName);
+      DtdSchema schema = DtdSchema.Load(ResolveSchemaUrl(string.Format("{0}.dtd", fileName)), rootName);
       Engine.Sgml.SgmlDocument doc = new Engine.Sgml.SgmlDocument(schema);
       doc.Load(ResolveFileUrl(string.Format("{0}.xml", fileName)));
       string raw = doc.ToString();

@@ -12,7 +12,7 @@ namespace Engine.Sgml
   {
     DName name = new DName(".INCLUSION");
 
-    static InclusionNode PInstance;
+    static InclusionNode instance;
     static InclusionNode()
     {
       Instance = new InclusionNode();
@@ -20,8 +20,8 @@ namespace Engine.Sgml
 
     public static InclusionNode Instance
     {
-      get { return PInstance; }
-      private set { PInstance = value; }
+      get { return instance; }
+      private set { instance = value; }
     }
 
     public DModelGroups Parent { get { return null; } }

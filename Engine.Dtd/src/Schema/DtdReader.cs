@@ -821,7 +821,7 @@ namespace Engine.Dtd.Schema
                         ch = this.entityReader.SkipWhitespace();
                         break;
                     default:
-                        attributes.Add(this.ReadAttributeDeclaration(ref ch));
+                        attributes.Add(this.ReadAttribute(ref ch));
                         break;
                 }
             }
@@ -829,7 +829,7 @@ namespace Engine.Dtd.Schema
             return attributes.ToArray();
         }
 
-        private DAttribute ReadAttributeDeclaration(ref Char ch)
+        private DAttribute ReadAttribute(ref Char ch)
         {
             DAttribute attribute = new DAttribute(this.nameCollection.Add(this.ReadName()));
 

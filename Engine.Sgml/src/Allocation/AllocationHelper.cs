@@ -45,20 +45,20 @@ namespace Engine.Sgml.Allocation
         /// <param name="wrapper">The wrapper.</param>
         public static void Surround(InconsistentBlock block, SElement wrapper)
         {
-            var dummy = block.FirstElement;
+            var element = block.FirstElement;
             // The wrapper moves to the first block element's position before the block is added,
             // so it takes that element's place in document order.
-            wrapper.Move(dummy.OrderIndex);
+            wrapper.Move(element.OrderIndex);
             // Position info is copied from the first element so diagnostics about the wrapper
             // point to where the block began.
-            wrapper.LineNumber = dummy.LineNumber;
-            wrapper.LinePosition = dummy.LinePosition;
+            wrapper.LineNumber = element.LineNumber;
+            wrapper.LinePosition = element.LinePosition;
             // Elements are added in block order, which keeps their relative order inside the
             // wrapper.
             for (var i = 0; i < block.Count; i++)
             {
-                dummy = block[i];
-                wrapper.Add(dummy);
+                element = block[i];
+                wrapper.Add(element);
             }
         }
 

@@ -3,13 +3,13 @@ using System.Diagnostics;
 namespace Engine.Sgml.Allocation
 {
     /// <summary>
-    /// Yields the places around a block in the order they are tried: the item before its begin,
-    /// the item after its end, then its ancestor and each ancestor above it.
+    /// Yields the places around a block in the order they are tried: the item on its nearer side,
+    /// the item on its far side, then its ancestor and each ancestor above it.
     /// </summary>
     internal sealed class TreeNodeIterator
     {
-        private TreeNodeItem beforeBegin;
-        private TreeNodeItem afterEnd;
+        private TreeNodeItem nearSide;
+        private TreeNodeItem farSide;
         private TreeNodeItem current;
         private SElement ancestor;
         private int state;
@@ -19,13 +19,13 @@ namespace Engine.Sgml.Allocation
             get { return current; }
         }
 
-        public void Reset(SElement ancestor, ref TreeNodeItem beforeBegin, ref TreeNodeItem afterEnd)
+        public void Reset(SElement ancestor, ref TreeNodeItem nearSide, ref TreeNodeItem farSide)
         {
             Debug.Assert(ancestor != null);
 
             this.ancestor = ancestor;
-            this.beforeBegin = beforeBegin;
-            this.afterEnd = afterEnd;
+            this.nearSide = nearSide;
+            this.farSide = farSide;
             current = default(TreeNodeItem);
             state = 0;
         }
@@ -36,9 +36,9 @@ namespace Engine.Sgml.Allocation
             if (state == 0)
             {
                 state = 1;
-                if (beforeBegin.Element != null)
+                if (nearSide.Element != null)
                 {
-                    current = beforeBegin;
+                    current = nearSide;
                     return true;
                 }
             }
@@ -46,9 +46,9 @@ namespace Engine.Sgml.Allocation
             if (state == 1)
             {
                 state = 2;
-                if (afterEnd.Element != null)
+                if (farSide.Element != null)
                 {
-                    current = afterEnd;
+                    current = farSide;
                     return true;
                 }
             }

@@ -1,7 +1,7 @@
 namespace Engine.Sgml.Allocation
 {
 	/// <summary>
-	/// Indicates where a node was retrieved from in a TreeTraverser method call.
+	/// Indicates where a node was retrieved from by a TreeNodeIterator.
 	/// </summary>
 	internal enum TreeNodeLocation
 	{

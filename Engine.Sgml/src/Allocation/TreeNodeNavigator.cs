@@ -119,22 +119,22 @@ namespace Engine.Sgml.Allocation
         }
       }
 
-      TreeNodeItem beforeBegin = default(TreeNodeItem);
-      TreeNodeItem afterEnd = default(TreeNodeItem);
+      TreeNodeItem nearSide = default(TreeNodeItem);
+      TreeNodeItem farSide = default(TreeNodeItem);
 
-      // The nearer side is given to beforeBegin so the iterator tries it first; the far side
-      // becomes afterEnd.
+      // The side the block lies nearer to becomes nearSide, which the iterator tries first; the
+      // other side becomes farSide.
       if (allocateBefore)
-        beforeBegin = new TreeNodeItem{ Element = block.FirstElement.PreviousNonInclusionNode(), Location = TreeNodeLocation.Previous };
+        nearSide = new TreeNodeItem{ Element = block.FirstElement.PreviousNonInclusionNode(), Location = TreeNodeLocation.Previous };
       else
-        afterEnd = new TreeNodeItem{ Element = block.FirstElement.PreviousNonInclusionNode(), Location = TreeNodeLocation.Previous };
+        farSide = new TreeNodeItem{ Element = block.FirstElement.PreviousNonInclusionNode(), Location = TreeNodeLocation.Previous };
 
       if (allocateBefore)
-        afterEnd = new TreeNodeItem { Element = block.LastElement.NextNonInclusionNode(), Location = TreeNodeLocation.Next };
+        farSide = new TreeNodeItem { Element = block.LastElement.NextNonInclusionNode(), Location = TreeNodeLocation.Next };
       else
-        beforeBegin = new TreeNodeItem { Element = block.LastElement.NextNonInclusionNode(), Location = TreeNodeLocation.Next };
+        nearSide = new TreeNodeItem { Element = block.LastElement.NextNonInclusionNode(), Location = TreeNodeLocation.Next };
 
-      treeNodeIterator.Reset(block.Ancestor, ref beforeBegin, ref afterEnd);
+      treeNodeIterator.Reset(block.Ancestor, ref nearSide, ref farSide);
     }
 
     /// <summary>

@@ -226,9 +226,9 @@ namespace Engine.Sgml.Assembling
         /// </summary>
         private void BuildRecursive(IModelGroupsNode model, SElement ancestor)
         {
-            SElement geted = Build(model, ancestor, ancestor.Nodes.Count);
-            if (BuildRequired(geted))
-                Build(geted.Declaration.ContentModel.Groups, geted);
+            SElement element = Build(model, ancestor, ancestor.Nodes.Count);
+            if (BuildRequired(element))
+                Build(element.Declaration.ContentModel.Groups, element);
         }
 
 

@@ -75,9 +75,9 @@ namespace Engine.Sgml.Matching {
 
 					// Otherwise the sequence takes its type from its first real capture: the
 					// nested match's type, or Full for a plain element.
-					CaptureEntity index = captures[i].Entity;
-					if (index.IsModelMatch)
-						return index.Match.Type;
+					CaptureEntity firstEntity = captures[i].Entity;
+					if (firstEntity.IsModelMatch)
+						return firstEntity.Match.Type;
 
 					return AccordanceTypes.Full;
 				}

@@ -33,26 +33,26 @@ namespace Engine.Sgml.Parser
             var token = context.NameReader.ScanNameToken(reader);
             if (token.Equals("DOCTYPE", SObject.NameComparisonType))
             {
-                char reenter;
+                char current;
 
-                reenter = reader.SkipWhitespace();
+                current = reader.SkipWhitespace();
 
                 #region <[ doctypedecl declaration [ ]]>
 
-                if (reenter == '>')
+                if (current == '>')
                     reader.ReadChar();
                 else
                 {
-                    if (reenter == '[')
+                    if (current == '[')
                     {
                         ReadInternalSubset(reader, element, context);
-                        reenter = reader.SkipWhitespace();
+                        current = reader.SkipWhitespace();
                     }
                     else
                     {
                         token = context.NameReader.ReadNameToken(reader); // NAME
 
-                        reenter = reader.SkipWhitespace();
+                        current = reader.SkipWhitespace();
 
                         // A PUBLIC or SYSTEM keyword right after DOCTYPE means the name was
                         // omitted, so the schema's name is used instead.
@@ -64,13 +64,13 @@ namespace Engine.Sgml.Parser
 
                             // With no external identifier, an empty token makes the PUBLIC/SYSTEM
                             // check below fail.
-                            if (reenter == '>' || reenter == '[')
+                            if (current == '>' || current == '[')
                                 token = string.Empty;
                             else
                             {
                                 token = context.NameReader.ScanNameToken(reader);
 
-                                reenter = reader.SkipWhitespace();
+                                current = reader.SkipWhitespace();
                             }
                         }
                         else element.Name = context.EntityResolver.Schema.Name.ToString();
@@ -78,64 +78,64 @@ namespace Engine.Sgml.Parser
                         if (string.Equals(token, "PUBLIC", SObject.NameComparisonType)
                             || string.Equals(token, "SYSTEM", SObject.NameComparisonType))
                         {
-                            if (reenter == '"' || reenter == '\'')
+                            if (current == '"' || current == '\'')
                             {
                                 var attribute = element.Attributes.Push();
                                 attribute.Reset(token.ToUpperInvariant());
                                 // A system identifier may hold any character, a public one only
                                 // the public ID characters.
                                 attribute.Value = string.Equals(token, "SYSTEM", SObject.NameComparisonType)
-                                    ? ReadLiteral(reader, reenter, context.EntityResolver)
-                                    : ReadDoctypePublicLiteral(reader, reenter);
+                                    ? ReadLiteral(reader, current, context.EntityResolver)
+                                    : ReadDoctypePublicLiteral(reader, current);
                                 attribute.NodeType = SgmlNodeType.Attribute;
                                 attribute.Parent = element;
 
-                                reenter = reader.SkipWhitespace();
+                                current = reader.SkipWhitespace();
                             }
                         }
 
                         // A letter here is neither a literal nor a subset; it is reported, and
                         // parsing resumes at the next quote, bracket or angle bracket.
-                        if (Char.IsLetter(reenter))
+                        if (Char.IsLetter(current))
                         {
                             // Читаем неожиданный токен до ограничивающего символа.
                             token = reader.ReadToEnd('"', '\'', '[', '<', '>');
                             context.TraceSource.TraceEvent(TraceEventType.Error, 0,
-                                "Unexpected token '{0}{1}' in DOCTYPE element. {2}", reenter, token, reader.Context());
+                                "Unexpected token '{0}{1}' in DOCTYPE element. {2}", current, token, reader.Context());
 
                             if (reader.EndOfStream)
                                 context.TraceSource.TraceEvent(TraceEventType.Error, 0, "DOCTYPE starting on {0} was not closed.", element.Context());
-                            reenter = reader.CurrentChar;
+                            current = reader.CurrentChar;
                         }
 
                         // Далее может быть идентификатор системы или ничего.
-                        if (reenter == '"' || reenter == '\'')
+                        if (current == '"' || current == '\'')
                         {
                             var attribute = element.Attributes.Push();
                             attribute.Reset("SYSTEM");
 
                             // Значение идентификатора системы читается с разрешением ссылок на сущности.
-                            attribute.Value = ReadLiteral(reader, reenter, context.EntityResolver);
+                            attribute.Value = ReadLiteral(reader, current, context.EntityResolver);
                             attribute.NodeType = SgmlNodeType.Attribute;
                             attribute.Parent = element;
 
-                            reenter = reader.SkipWhitespace();
+                            current = reader.SkipWhitespace();
                         }
                     }
 
                     // Проверяем на наличие внутреннего подмножества.
-                    if (reenter == '[')
+                    if (current == '[')
                     {
                         ReadInternalSubset(reader, element, context);
                         // Пропускаем следующие пробелы для одного из символов: '>'
-                        reenter = reader.SkipWhitespace();
+                        current = reader.SkipWhitespace();
                     }
 
                     // Проверяем на выходной символ.
-                    if (reenter == '>') reader.ReadChar();
+                    if (current == '>') reader.ReadChar();
                     else // Пытаемся восстановить разбор.
                     {
-                        context.TraceSource.TraceEvent(TraceEventType.Error, 0, "Expecting end of DOCTYPE element, but found '{0}'. {1}", reenter, reader.Context());
+                        context.TraceSource.TraceEvent(TraceEventType.Error, 0, "Expecting end of DOCTYPE element, but found '{0}'. {1}", current, reader.Context());
                         // Stops before '<' as well as '>', so a missing '>' does not swallow the
                         // next tag.
                         reader.SkipToEnd('>', '<');

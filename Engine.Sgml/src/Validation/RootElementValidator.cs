@@ -24,21 +24,21 @@ namespace Engine.Sgml.Validation {
         else {
           // Nodes before the root, except a leading doctype or processing instruction, are moved
           // into the root in reverse order through AddFirst, which keeps their original order.
-          var top1 = root.OrderIndex - 1;
-          var top2 = 0;
+          var index = root.OrderIndex - 1;
+          var first = 0;
           for(var child = element.Nodes.FirstElement;
             (child != null && child.NodeType == SgmlNodeType.DocumentType) || child.NodeType == SgmlNodeType.ProcessingInstruction;
             child = child.NextNode) {
-            top2++;
+            first++;
           }
-          while(top1 >= top2) {
-            root.AddFirst(element.Nodes[top1--]);
+          while(index >= first) {
+            root.AddFirst(element.Nodes[index--]);
           }
-          top1 = root.OrderIndex + 1;
+          index = root.OrderIndex + 1;
           // Nodes after the root are moved in one at a time; Add takes each out of the top list,
           // so the same index reaches the next node until none remain.
-          while(top1 != element.Nodes.Count) {
-            root.Add(element.Nodes[top1]);
+          while(index != element.Nodes.Count) {
+            root.Add(element.Nodes[index]);
           }
         }
         return root;
@@ -77,13 +77,13 @@ namespace Engine.Sgml.Validation {
         root.Parent = top;
         root.LineNumber = 0;
         root.LinePosition = 0;
-        var top1 = 0;
+        var index = 0;
         // A leading doctype stays at the top level; every other node except the last one, the new
         // root just pushed, is moved into it.
         if(top.Nodes.FirstElement.NodeType == SgmlNodeType.DocumentType)
-          top1 = 1;
-        while(top1 < top.Nodes.Count - 1) {
-          root.Add(top.Nodes[top1]);
+          index = 1;
+        while(index < top.Nodes.Count - 1) {
+          root.Add(top.Nodes[index]);
         }
       }
     }
