@@ -132,7 +132,7 @@ namespace Engine.Sgml.Test
       SElement root = document.Root;
       Context context = parser.Context;
       // The reader fetched here is never used; only Parse is exercised.
-      IElementReader reader = context.Readers[(SgmlNodeType)SgmlNodeType.CDataSection];
+      IElementReader reader = context.Readers[SgmlNodeType.CDataSection];
       // The CDATA section is wrapped in script comments, and the test expects script to end up
       // with exactly one child node, of type CDataSection.
       SgmlStream stream = CreateStream("<script>\r\n//<![CDATA[\r\n\r\ndocument.write(&quot;&lt;waka&gt; this is some js generated text.&quot;);\r\n\r\n//]]>//\r\n</script>");
@@ -142,7 +142,7 @@ namespace Engine.Sgml.Test
 
       Assert.IsNotNull(element);
       Assert.IsTrue(element.Nodes.Count == 1);
-      Assert.IsTrue(element.FirstNode.NodeType == (SgmlNodeType)SgmlNodeType.CDataSection);
+      Assert.IsTrue(element.FirstNode.NodeType == SgmlNodeType.CDataSection);
     }
 
     [TestMethod()]
@@ -320,9 +320,9 @@ namespace Engine.Sgml.Test
 
     private SgmlStream CreateStream(string literal)
     {
-      // Input is encoded to UTF-8 bytes and read back with the same encoding; 16384 is passed to
-      // SgmlStream as its third argument.
-      return new SgmlStream(new MemoryStream(Encoding.UTF8.GetBytes(literal)), Encoding.UTF8, 16384);
+      // Input is encoded to UTF-8 bytes and read back with the same encoding, through a buffer of
+      // SgmlStream.BufferSize.
+      return new SgmlStream(new MemoryStream(Encoding.UTF8.GetBytes(literal)), Encoding.UTF8, SgmlStream.BufferSize);
     }
 
     /// <summary>
@@ -358,7 +358,7 @@ namespace Engine.Sgml.Test
       // below appends a new last node there.
       comment = root.FirstNode.LastNode;
       Assert.IsNotNull(comment);
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
 
       // A conditional comment holding a style block must stay a single comment node; nothing
@@ -369,7 +369,7 @@ namespace Engine.Sgml.Test
       comment = root.FirstNode.LastNode;
       Assert.IsNotNull(comment);
       Assert.IsTrue(1 == root.FirstNode.Nodes.Count);
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
 
 
       #endregion
@@ -380,7 +380,7 @@ namespace Engine.Sgml.Test
       value = " Hello ";
       parser.Parse(stream);
       comment = root.FirstNode.LastNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
 
       #endregion
@@ -391,7 +391,7 @@ namespace Engine.Sgml.Test
       value = " .  ";
       parser.Parse(stream);
       comment = root.FirstNode.LastNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
       #endregion
       #region <!>
@@ -400,7 +400,7 @@ namespace Engine.Sgml.Test
       value = "";
       parser.Parse(stream);
       comment = root.FirstNode.LastNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
       #endregion
       #region <!-- Hello -->
@@ -408,7 +408,7 @@ namespace Engine.Sgml.Test
       value = " Hello ";
       parser.Parse(stream);
       comment = root.FirstNode.LastNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
       #endregion
       #region <!-- Hello -- -- Hello-->
@@ -416,7 +416,7 @@ namespace Engine.Sgml.Test
       value = " Hello   Hello";
       parser.Parse(stream);
       comment = root.FirstNode.LastNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
       #endregion
       #region <!---->
@@ -425,7 +425,7 @@ namespace Engine.Sgml.Test
       value = "";
       parser.Parse(stream);
       comment = root.FirstNode.LastNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
       #endregion
       #region <!------ Hello -->
@@ -433,7 +433,7 @@ namespace Engine.Sgml.Test
       value = " Hello ";
       parser.Parse(stream);
       comment = root.FirstNode.LastNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
       #endregion
       #region <!------> hello-->
@@ -443,7 +443,7 @@ namespace Engine.Sgml.Test
       value = "";
       parser.Parse(stream);
       comment = root.FirstNode.LastNode.PreviousNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, comment.Value);
       document.Root.RemoveElements();
       #endregion
@@ -458,13 +458,13 @@ namespace Engine.Sgml.Test
         " language=\"Javascript\" src=\"http:\\//www.icodeasp.com/code.js\"";
       parser.Parse(stream);
       var element = root.FirstNode.FirstNode;
-      Assert.IsTrue(element.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(element.NodeType == SgmlNodeType.Comment);
       Assert.AreEqual<string>(value, element.Value);
       element = root.SelectElement(".//xx");
       Assert.IsNotNull(element);
       comment = element.FirstNode;
       Assert.IsNotNull(comment);
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
 
       // A run of dashes right before > must still close the comment.
       stream = CreateStream(
@@ -472,7 +472,7 @@ namespace Engine.Sgml.Test
         );
       parser.Parse(stream);
       comment = root.FirstNode.LastNode;
-      Assert.IsTrue(comment.NodeType == (SgmlNodeType)SgmlNodeType.Comment);
+      Assert.IsTrue(comment.NodeType == SgmlNodeType.Comment);
 
 
       #endregion

@@ -46,13 +46,13 @@ namespace Engine.Sgml.Test {
             MemoryStream ms = new MemoryStream(File.ReadAllBytes(Path.Combine(path, "Detect Encoding Test 0100.xml")));
             // UTF-8 is passed only as the starting guess. The assertions below expect the encoding
             // detected from the document to replace it.
-            SgmlStream stream = new SgmlStream(ms, Encoding.UTF8, 16384);
+            SgmlStream stream = new SgmlStream(ms, Encoding.UTF8, SgmlStream.BufferSize);
             ValidationRuleCollection rules = new ValidationRuleCollection(new DNameCollection());
             rules.Add(ValidationRuleCollection.EmptyRule);
             Engine.Sgml.Parser.Context context = new Engine.Sgml.Parser.Context(new Engine.Sgml.Configuration.ValidatorBehavior(), SgmlDocument.LoadSchemaFromManifest(), new TraceSource("TEST"));
             // The element named "." is given as a processing instruction, which is the node
             // DetectEncoding is handed to inspect.
-            Encoding encoding = stream.DetectEncoding(context, new SElement((SName)".", SgmlNodeType.ProcessingInstruction));
+            Encoding encoding = stream.DetectEncoding(context, new SElement(".", SgmlNodeType.ProcessingInstruction));
             Assert.AreEqual(encoding.BodyName, "iso-8859-1");
             // Detection must also switch the stream's own Encoding, not just return the result.
             Assert.AreEqual(stream.Encoding, encoding);
@@ -60,7 +60,7 @@ namespace Engine.Sgml.Test {
 
         [TestMethod]
         public void ReadBlockAtEndOfStream() {
-            SgmlStream stream = new SgmlStream(new MemoryStream(Encoding.UTF8.GetBytes("ab")), Encoding.UTF8, 16384);
+            SgmlStream stream = new SgmlStream(new MemoryStream(Encoding.UTF8.GetBytes("ab")), Encoding.UTF8, SgmlStream.BufferSize);
             char[] buffer = new char[4];
             Assert.AreEqual(2, stream.Read(buffer, 0, 4));
             // A TextReader gives 0 at the end of its text.

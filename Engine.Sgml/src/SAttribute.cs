@@ -76,7 +76,7 @@ namespace Engine.Sgml
     /// </summary>
     public bool IsNamespace()
     {
-      return string.Equals((string)this.Name, "xmlns", StringComparison.Ordinal)
+      return string.Equals(this.Name, "xmlns", StringComparison.Ordinal)
         || string.Equals(this.Prefix, "xmlns", StringComparison.Ordinal);
     }
 

@@ -436,7 +436,7 @@ namespace Engine.Sgml
     public bool IsXmlDeclaration()
     {
       return this.NodeType == SgmlNodeType.ProcessingInstruction
-        && string.Equals((string)this.Name, "xml", System.StringComparison.OrdinalIgnoreCase);
+        && string.Equals(this.Name, "xml", System.StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>
@@ -530,7 +530,7 @@ namespace Engine.Sgml
       switch (this.NodeType)
       {
         case SgmlNodeType.Element:
-          return (string)this.Name;
+          return this.Name;
         case SgmlNodeType.Comment:
           return "comment()";
         case SgmlNodeType.ProcessingInstruction:

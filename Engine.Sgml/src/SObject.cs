@@ -88,7 +88,7 @@ namespace Engine.Sgml
     /// <returns>true if the names are equal; otherwise, false.</returns>
     public bool Equals(string name)
     {
-      return string.Equals((string)this.Name, name, NameComparisonType);
+      return string.Equals(this.Name, name, NameComparisonType);
     }
 
     /// <summary>

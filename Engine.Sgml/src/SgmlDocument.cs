@@ -88,7 +88,7 @@ namespace Engine.Sgml {
       urlResolver = new UrlResolver();
       // The root is a synthetic document node named "."; parsed content, including any doctype,
       // becomes its children.
-      rootElement = new SElement((SName)".", SgmlNodeType.Document);
+      rootElement = new SElement(".", SgmlNodeType.Document);
       navigator = new SgmlNavigator(rootElement);
       ValidatorBehavior = new ValidatorBehavior();
       validator = new DocumentValidator(this, schema);
@@ -169,7 +169,7 @@ namespace Engine.Sgml {
           rootElement.Nodes.Clear();
           var node = rootElement.Nodes.Push();
           node.Clear();
-          node.Name = (SName)((Object)DName.PCData).ToString();
+          node.Name = DName.PCData.ToString();
           node.NodeType = SgmlNodeType.Text;
           node.DName = DName.PCData;
           node.Value = stream.ReadToEnd();
@@ -211,7 +211,7 @@ namespace Engine.Sgml {
       UpdateDocumentType();
       // Byte streams are decoded through a 16384-character buffer, starting from DefaultEncoding
       // until a declared encoding is found.
-      LoadInternal(new SgmlStream(stream, DefaultEncoding, 16384));
+      LoadInternal(new SgmlStream(stream, DefaultEncoding, SgmlStream.BufferSize));
     }
 
     private void LoadInternal(SgmlStream stream) {

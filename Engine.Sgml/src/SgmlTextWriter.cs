@@ -55,7 +55,7 @@ namespace Engine.Sgml {
 
 		public void WriteAttribute(SName name, string value) {
 			writer.Write(' ');
-			writer.Write((string)name);
+			writer.Write(name);
 			writer.Write('=');
 			writer.Write('"');
 
@@ -76,7 +76,7 @@ namespace Engine.Sgml {
 			writer.Write('<');
 			writer.Write('!');
 			writer.Write('[');
-			writer.Write((string)name);
+			writer.Write(name);
 			writer.Write('[');
 
 			WriteCData(data);

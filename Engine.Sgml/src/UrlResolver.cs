@@ -89,7 +89,7 @@ namespace Engine.Sgml
 					contentType = null;
 					// A file is opened read-only and still readable by others. It has no content
 					// type and is always decoded with DefaultEncoding.
-					stream = new SgmlStream(new FileStream(absoluteUri.LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read), DefaultEncoding, 16384);
+					stream = new SgmlStream(new FileStream(absoluteUri.LocalPath, FileMode.Open, FileAccess.Read, FileShare.Read), DefaultEncoding, SgmlStream.BufferSize);
 					break;
 
 				case @"http":
@@ -134,7 +134,7 @@ namespace Engine.Sgml
 						// DefaultEncoding applies.
 						Encoding encoding = Detector.DetectEncoding(response.ContentType);
 						if (encoding == null) encoding = DefaultEncoding;
-						stream = new SgmlStream(response.GetResponseStream(), encoding, 16384);
+						stream = new SgmlStream(response.GetResponseStream(), encoding, SgmlStream.BufferSize);
 					}
 					catch (SystemException error)
 					{

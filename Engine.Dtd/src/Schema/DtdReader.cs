@@ -493,8 +493,7 @@ namespace Engine.Dtd.Schema
                 ch = this.entityReader.SkipWhitespace();
                 while(ch != ')')
                 {
-                    String val = this.entityReader.ReadToken();
-                    values.Add(val.ToUpperInvariant());
+                    values.Add(this.entityReader.ReadToken().ToUpperInvariant());
 
                     switch(this.entityReader.SkipWhitespace())
                     {
@@ -589,8 +588,7 @@ namespace Engine.Dtd.Schema
         {
             EntityManager.PushEntity(this.entityReader, entity.Name, entity.Literal);
 
-            Char ch = this.entityReader.CurrentChar;
-            ch = this.entityReader.SkipWhitespace();
+            Char ch = this.entityReader.SkipWhitespace();
             while(ch != DtdReader.EndOfFile)
             {
                 if(ch == '(')

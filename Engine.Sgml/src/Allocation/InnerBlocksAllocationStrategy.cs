@@ -35,9 +35,6 @@ namespace Engine.Sgml.Allocation
 
             Debug.Assert(blocks.Count > 0);
 
-            // Gets the strategies from context
-            IAllocationStrategy strategy = context.GetStrategy("BlocksAllocation");
-
             IBlockAllocator allocator = context.GetBlockAllocator("BlockAllocator");
 
             for (int i = 0; i < blocks.Count; i++)

@@ -74,7 +74,7 @@ namespace Engine.Sgml.Assembling
             element.Clear();
             element.Parent          = ancestor;
 
-            element.Name            = (SName)model.Name.ToString();
+            element.Name            = model.Name.ToString();
             element.DName           = model.Name;
             element.Declaration     = model.Declaration;
             // Built elements have no source position. They take one line below the previous

@@ -34,7 +34,7 @@ namespace Engine.Sgml.Matching
           {
             // A nested group is matched as a child match whose model is the group containing its
             // first item.
-            var innerMatch = new Match(((Dtd.Schema.IModelGroupsElement)subModel.FirstItem).Parent, match.Ancestor, match);
+            var innerMatch = new Match(subModel.FirstItem.Parent, match.Ancestor, match);
 
             matcher.Match(innerMatch, ref element, contentModel);
 

@@ -146,7 +146,7 @@ namespace Engine.Sgml.Merging
 							AllocateCapture(container, second, captureAllocator, ref firstCaptureIndex, ref i, ref secondCapture);
 							while (lastAllocateIndex == i && second.Captures[i].Success)
 							{
-								firstCaptureIndex = --firstCaptureIndex;
+								--firstCaptureIndex;
 								index = FindCaptureIndex(first, firstCaptureIndex, secondCapture.Entity.Model, out container);
 								if (index < 0)
 								{
@@ -218,7 +218,7 @@ namespace Engine.Sgml.Merging
         {
             if (second.IsModelGroups() || ReferenceEquals(second, InclusionNode.Instance))
                 return ReferenceEquals(second, first);
-            return ((second as IModelGroupsElement).Name == (first as IModelGroupsElement).Name);
+            return second.Name == first.Name;
         }
 
 		/// <summary>

@@ -119,12 +119,11 @@ namespace Engine.Sgml.Parser
     string ReadAttributeValue(SgmlStreamReader reader, Context context)
     {
       reader.SkipWhitespace();
-      char currentChar = reader.CurrentChar;
-      if (currentChar == '=')
+      if (reader.CurrentChar == '=')
       {
         reader.ReadChar();
         reader.SkipWhitespace();
-        switch (currentChar = reader.CurrentChar)
+        switch (reader.CurrentChar)
         {
           case '\'':
             reader.ReadChar();
@@ -232,7 +231,6 @@ namespace Engine.Sgml.Parser
 
       builder.Clear();
 
-      bool condition;
       do
       {
         if (stream.CurrentChar == '&')
@@ -244,9 +242,8 @@ namespace Engine.Sgml.Parser
           builder.Append(stream.CurrentChar);
           stream.ReadChar();
         }
-        condition = (!stream.EndOfStream && terminator != stream.CurrentChar);
       }
-      while (condition);
+      while (!stream.EndOfStream && terminator != stream.CurrentChar);
 
       if (stream.EndOfStream)
         context.TraceSource.TraceEvent(TraceEventType.Error, 0, "The value of attribute was not closed. Ln {0} Col {1}",

@@ -220,7 +220,7 @@ namespace Engine.Sgml.Parser
             this.builder.Clear();
 
             char enterChar = reader.ReadChar(); // Пропускаем символ кавычек.
-            while (enterChar != unchecked((char)SgmlStream.EndOfFile) && enterChar != quote)
+            while (enterChar != SgmlStreamReader.EndOfStreamChar && enterChar != quote)
             {
                 if (XmlConvert.IsPublicIdChar(enterChar))
                     this.builder.Append(enterChar);
@@ -251,7 +251,7 @@ namespace Engine.Sgml.Parser
             reader.ReadChar();
 
             // Пропускаем символы пока не достигнем закрывающго символа кавычек.
-            while (reader.CurrentChar != unchecked((char)SgmlStream.EndOfFile) && reader.CurrentChar != quote)
+            while (reader.CurrentChar != SgmlStreamReader.EndOfStreamChar && reader.CurrentChar != quote)
             {
                 if (reader.CurrentChar == '&') // Ссылка на сущность.
                 {

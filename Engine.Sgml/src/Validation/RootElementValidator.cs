@@ -1,5 +1,4 @@
 namespace Engine.Sgml.Validation {
-  using System;
   using Engine.Dtd.Schema;
 
   internal sealed class RootElementValidator : IElementValidator {
@@ -55,12 +54,12 @@ namespace Engine.Sgml.Validation {
         var node = top.Nodes.FirstElement;
         for(; node != null; node = node.NextNode) {
           if(node.NodeType == SgmlNodeType.DocumentType) {
-            root.Name = (SName)node.LocalName;
+            root.Name = node.LocalName;
             break;
           }
         }
         if(node == null)
-          root.Name = (SName)((Object)schema.Name).ToString();
+          root.Name = schema.Name.ToString();
         root.NodeType = SgmlNodeType.Element;
         root.Parent = top;
         root.LineNumber = 0;
@@ -70,7 +69,7 @@ namespace Engine.Sgml.Validation {
       else {
         root = top.Nodes.Push();
         root.Clear();
-        root.Name = (SName)((Object)schema.Name).ToString();
+        root.Name = schema.Name.ToString();
         root.DName = schema.Name;
         root.Declaration = schema.RootDeclaration;
         root.NodeType = SgmlNodeType.Element;

@@ -136,7 +136,7 @@ namespace Engine.Sgml.XPath
       get
       {
         if (this.attribute != null)
-          return (string)this.attribute.Name;
+          return this.attribute.Name;
         return HasName(this.element) ? (string)this.element.Name : string.Empty;
       }
     }
